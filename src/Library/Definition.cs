@@ -4,7 +4,6 @@
  */
 using Microsoft.Win32;
 using System.Security.Cryptography;
-using Win32Interop.Enums;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Windows;

@@ -8,8 +8,6 @@
  * suppressed until each notice type has been seen once. Afterwards, a window message makes the
  * dialog reread the registry.
  */
-using PredatorSense.Resources;
-using PredatorSense.Style;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -261,7 +261,7 @@ namespace PredatorSense
 
                 DeleteFolder(mainDir + profileName.Content);
 
-                if (!ExtractZip(path, mainDir + profileName.Content, "PROFILE_ZIP_PASSWORD")) {
+                if (!ExtractZip(path, mainDir + profileName.Content, "ZIP_PASSWORD_PLACEHOLDER")) {
                     g_result = false;
                     Close();
                     return;
@@ -296,7 +296,7 @@ namespace PredatorSense
                 choice_flag = 2;
 
                 string temp = mainDir + newName;
-                if (!ExtractZip(path, temp, "PROFILE_ZIP_PASSWORD")) {
+                if (!ExtractZip(path, temp, "ZIP_PASSWORD_PLACEHOLDER")) {
                     g_result = false;
                     Close();
                     return;
