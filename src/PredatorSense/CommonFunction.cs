@@ -1,6 +1,9 @@
 /*
- * Helpers and enums shared by the main windows and their pages.
+ * Helpers and enums shared by the main windows and their pages. The windows that call these by
+ * their bare names reach them through "using static PredatorSense.CommonFunction".
  */
+using System.Windows.Media;
+
 namespace PredatorSense
 {
     public static class CommonFunction
@@ -11,6 +14,12 @@ namespace PredatorSense
             Normal = 1,
             Faster = 2,
             Turbo = 3
+        }
+
+        /// <summary>A colour from "#RRGGBB" or "#AARRGGBB" text.</summary>
+        public static Color ColorFromString(string color)
+        {
+            return (Color)ColorConverter.ConvertFromString(color);
         }
     }
 }
