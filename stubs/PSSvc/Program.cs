@@ -30,7 +30,7 @@ namespace PSSvc
         const string ServicePipe = "predatorsense_service_namedpipe";
         const string GamingCenterPipe = "gamingcenter_service";
         const string OverclockPipe = "ite_oc_service_pipe";
-        static readonly string AgentPipe = "predatorsense_admin_agent_" + Process.GetCurrentProcess().SessionId;
+        static string AgentPipe;
 
         /// <summary>CommonFunction.System_Health_Information_Index (command 32) to its setting.</summary>
         static readonly string[] HealthKeys = { "CpuTemp", "SysTemp", "CpuVoltage", "SysFan1Rpm", "SysFan2Rpm", "FanGroup1Rate", "FanGroup2Rate" };
@@ -77,6 +77,8 @@ namespace PSSvc
         static void Start()
         {
             LoadSettings();
+            // Run as a service it sits in session 0: AgentSession names the user's session.
+            AgentPipe = "predatorsense_admin_agent_" + Number("AgentSession", Process.GetCurrentProcess().SessionId);
             state["group"] = (ulong)Number("Group", 1);
             state["system config"] = 14 | (ulong)Number("TurboButton", 1) << 8 | (ulong)Number("CpuFanAuto", 1) << 16
                                    | (ulong)Number("SysFanAuto", 1) << 24 | (ulong)Number("S3Lighting", 0) << 32;
