@@ -29,7 +29,7 @@ namespace PredatorSense
         public bool initial_lighting_flag = true;
         public bool is_drag;
         public bool is_nochangevalue;
-        public static MainWindow MainWindow;
+        public static MainWindow_PO3 MainWindow;
         public bool is_EffectsSelected;
 
         public LightingPage()
@@ -40,6 +40,11 @@ namespace PredatorSense
                 this.FontFamily = new System.Windows.Media.FontFamily(new Uri("pack://application:,,,/"), "./Font/#Predator");
             }
             this.Resources = Startup.styled;
+            string App_Name = Assembly.GetExecutingAssembly().FullName.Split(',')[0];
+            if (Registry.ValueExistsLM(LOG_REGISTRY_PATH, App_Name))
+            {
+                _log = new Log(System.Environment.GetEnvironmentVariable("PROGRAMDATA") + @"\OEM\PredatorSense\Log\" + System.Environment.UserName + "_" + App_Name + ".log", App_Name);
+            }
             if (Registry.ValueExistsLM(@"SOFTWARE\OEM\PredatorSense\LightSetting", "LightingProfile") == true)
             {
                 this.current_lighting_profile = Registry.GetStringLM(@"SOFTWARE\OEM\PredatorSense\LightSetting", "LightingProfile");

@@ -41,6 +41,7 @@ namespace PredatorSense
         FanControl_PO3 FanControl_Page = null;
         OverclockPage Overclock_Page = null;
         MonitoringPage Monitoring_Page = null;
+        LightingPage Lighting_Page = null;
 
         InterNetInfomation InterNetInfomationClass = new InterNetInfomation();
 
@@ -108,6 +109,13 @@ namespace PredatorSense
             Grid.SetColumn(Monitoring_Page, 1);
             monitoring_main_Grid.Children.Add(Monitoring_Page);
 
+            LightingPage.MainWindow = this;
+            Lighting_Page = new LightingPage();
+            Lighting_Page.Width = 980;
+            Lighting_Page.Height = 620;
+            Lighting_Page.HorizontalAlignment = HorizontalAlignment.Left;
+            Lighting_Page.VerticalAlignment = VerticalAlignment.Top;
+            lighting_main_Grid.Children.Add(Lighting_Page);
 
 
             //Initial Main_TabPage Function Select
@@ -561,7 +569,7 @@ namespace PredatorSense
                 this.lighting_main_Grid.Visibility = Visibility.Hidden;
                 this.Overclock_main_Grid.Visibility = Visibility.Hidden;
                 this.FanContol_main_Grid.Visibility = Visibility.Hidden;
-                this.monitoring_main_Grid.Visibility = Visibility.Visible;
+                this.monitoring_main_Grid.Visibility = Visibility.Hidden;
             }
         }
 
