@@ -28,6 +28,9 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Xml;
 using Microsoft.Win32;
+using static PredatorSense.CommonFunction;
+using static PredatorSense.Win32API;
+using static TsDotNetLib.RunCmd;
 
 namespace PredatorSense
 {
@@ -680,7 +683,7 @@ namespace PredatorSense
 		{
 			try
 			{
-				Get_Gaming_Sys_info(0u);
+				getKeyboardColor(0u);
 				WMIRegisterEvent();
 				mainUI.Visibility = Visibility.Visible;
 				// If DegreeC is missing it is created as 1, so a first run shows Celsius.
@@ -1283,7 +1286,7 @@ namespace PredatorSense
 						GetCPUFrequency();
 						GetGPUInfo(GPU_Info_Type.Frequency);
 						GetGPUInfo(GPU_Info_Type.Temperature);
-						Get_Gaming_Sys_info(0u);
+						getKeyboardColor(0u);
 						GetTemperatureAndFanSpeed();
 						GetGPUInfo(GPU_Info_Type.FanSpeed);
 						Thread.Sleep(5000);

@@ -19,6 +19,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.Threading;
 using System.ServiceProcess;
 using System.Management;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {
@@ -86,7 +87,7 @@ namespace PredatorSense
                     {
                         // Non-system keys take their display text from key_mapping, but the stored
                         // code is still built from KeyInterop.
-                        firKey.setState("up", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        firKey.setState("up", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     // Every item created in this file gets itself as its delete tag and routes
                     // ExecuteMethod to ParentWPF_method, whether it was recorded, inserted or
@@ -140,7 +141,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        keyTemp.setState("up", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        keyTemp.setState("up", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     keyTemp.setDeleteBTag(keyTemp);
                     keyTemp.ExecuteMethod += this.ParentWPF_method;
@@ -195,7 +196,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        firKey.setState("down", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        firKey.setState("down", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     firKey.setDeleteBTag(firKey);
                     firKey.ExecuteMethod += this.ParentWPF_method;
@@ -243,7 +244,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        keyTemp.setState("down", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        keyTemp.setState("down", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     keyTemp.setDeleteBTag(keyTemp);
                     keyTemp.ExecuteMethod += this.ParentWPF_method;
@@ -302,7 +303,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        firKey.setState("up", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        firKey.setState("up", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     firKey.setDeleteBTag(firKey);
                     firKey.ExecuteMethod += this.ParentWPF_method;
@@ -346,7 +347,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        keyTemp.setState("up", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        keyTemp.setState("up", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     keyTemp.setDeleteBTag(keyTemp);
                     keyTemp.ExecuteMethod += this.ParentWPF_method;
@@ -379,7 +380,7 @@ namespace PredatorSense
                 }
                 else
                 {
-                    firKey.setState("down", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                    firKey.setState("down", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                 }
                 firKey.setDeleteBTag(firKey);
                 firKey.ExecuteMethod += this.ParentWPF_method;
@@ -390,7 +391,7 @@ namespace PredatorSense
                 }
                 else
                 {
-                    keyTemp.setState("up", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                    keyTemp.setState("up", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                 }
                 keyTemp.setDeleteBTag(keyTemp);
                 keyTemp.ExecuteMethod += this.ParentWPF_method;

@@ -20,10 +20,10 @@ using System.ServiceProcess;
 using System.Management;
 using System.Xml;
 using System.Threading;
-using MouseKeyHook;
 using TsDotNetLib;
 using System.IO.Compression;
 using System.Windows.Interop;
+using static PredatorSense.CommonFunction;
     
 namespace PredatorSense
 {

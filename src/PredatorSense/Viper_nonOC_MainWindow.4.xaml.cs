@@ -27,6 +27,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.IO.Compression;
 using System.Timers;
 using System.Diagnostics.Eventing.Reader;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense {
     /// <summary>

@@ -1,7 +1,7 @@
 /*
  * Handles custom keyboard backlight colours for the zone in g_current_setting_color_index (1 to
  * 4), and reads GPU readings from a named pipe. More_color_pick_Click seeds a modal picker with
- * the zone's stored "#RRGGBB" colour, sends the chosen RGB to set_rgb_kblight and updates that
+ * the zone's stored "#RRGGBB" colour, sends the chosen RGB to setKeyboardColor and updates that
  * zone's button and KB_Color_Line field. Colours not in basic_color_table go to the front of
  * g_recent_color; the colour is then saved to the registry and to Main.xml.
  * pre_check_LightColor_note makes sure Main.xml has the LightColor attributes that
@@ -69,7 +69,7 @@ namespace PredatorSense
                 param = (UInt64)1 << (g_current_setting_color_index - 1); // setting flag!
                 param |= (red_value << 8) | (green_value << 16) | (blue_value << 24);
 
-                set_rgb_kblight(param);
+                setKeyboardColor(param);
 
                 Color source_color = Color.FromRgb(Convert.ToByte(red_value), Convert.ToByte(green_value), Convert.ToByte(blue_value));
 

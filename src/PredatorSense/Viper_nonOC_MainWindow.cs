@@ -23,6 +23,7 @@ using System.Windows.Media;
 using System.IO;
 using System.Xml;
 using System.Runtime.Serialization.Json;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {
@@ -291,7 +292,7 @@ namespace PredatorSense
                     config |= red << 8;
                     config |= green << 16;
                     config |= blue << 24;
-                    set_rgb_kblight(config);
+                    setKeyboardColor(config);
 
                     // The components came from bytes, so Convert.ToByte cannot overflow here.
                     System.Windows.Media.Color color_for_set = System.Windows.Media.Color.FromRgb(Convert.ToByte(red), Convert.ToByte(green), Convert.ToByte(blue));

@@ -28,6 +28,8 @@ using PredatorSense.ControllerMethods;
 using TsDotNetLib;
 using ICSharpCode.SharpZipLib.Zip;
 using System.ServiceProcess;
+using static PredatorSense.CommonFunction;
+using static PredatorSense.Win32API;
 
 
 namespace PredatorSense
