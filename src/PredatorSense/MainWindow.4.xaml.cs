@@ -492,7 +492,7 @@ namespace PredatorSense
 				{
 					OSD_Notice.SetBit(ref _S.state, activeDevice.Logo_2);
 				}
-				if (num == 0L)
+				if (_S.state == 0L)
 				{
 					_S.state = globalScriptState.rgb_background;
 				}
