@@ -27,6 +27,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.IO.Compression;
 using System.Timers;
 using System.Diagnostics.Eventing.Reader;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense {
     /// <summary>
@@ -959,6 +960,7 @@ namespace PredatorSense {
                     return;
                 }
 
+                if (delayTime.Text == "") { delayTime.Text = "0"; }
                 recording_stop_Button.Visibility = Visibility.Visible;
                 recording_start_Button.Visibility = Visibility.Hidden;
                 record_onoff(false);
