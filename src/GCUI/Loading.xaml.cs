@@ -209,7 +209,7 @@ namespace GCUI
         {
             // Sets MainWindow's static _loadingQuit flag before closing, which separates a user
             // close from the timer's own Close call.
-            MainWindow._loadingQuit = true;
+            PredatorSense.Viper_MainWindow._loadingQuit = true;
             Close();
         }
 

@@ -26,6 +26,15 @@ namespace PredatorSense
             return (Color)ColorConverter.ConvertFromString(color);
         }
 
+        /// <summary>Sets every element of the array to value.</summary>
+        public static void Populate<T>(this T[] array, T value)
+        {
+            for (int i = 0; i < array.Length; i++)
+            {
+                array[i] = value;
+            }
+        }
+
         /// <summary>
         /// The label a macro step shows for a key: the character for digit and punctuation keys
         /// (D1 gives "1", OemComma gives ","), the key's name for every other key.

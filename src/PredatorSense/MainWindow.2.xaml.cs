@@ -23,6 +23,7 @@ using System.ServiceProcess;
 using System.Collections.Generic;
 using PredatorSense.Properties;
 using TsDotNetLib;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {
@@ -622,6 +623,7 @@ namespace PredatorSense
                     return;
                 }
 
+                if (delayTime.Text == "") { delayTime.Text = "0"; }
                 recording_stop_Button.Visibility = Visibility.Visible;
                 recording_start_Button.Visibility = Visibility.Collapsed;
 

@@ -4,8 +4,8 @@
  * command through IPCMethods.SendCommandByNamedPipe. It then waits for the pipe to drain, reads a
  * reply of known length on a thread pool task and closes the pipe. Replies are decoded from byte
  * offset 5 onward, and two of them update shared window state: sys_fan2_support and groupIndex.
- * The methods are async void and catch every exception, so callers cannot await them and a failed
- * exchange leaves that state as it was.
+ * The methods catch every exception, so a failed exchange leaves that state as it was; all but the
+ * two backlight writes (Write_KB_BL_async, awaited for the answer) are async void.
  */
 using System;
 using System.Collections.Generic;
@@ -62,9 +62,9 @@ namespace PredatorSense
         /// <summary>
         /// Reads light1 to light4 from Main.xml in the current profile folder, packs them into one
         /// value and sends it as command 11. It does nothing if no profile path is set or the file
-        /// has no ROOT/light element.
+        /// has no ROOT/light element. It returns the service's answer, or -1 when nothing was sent.
         /// </summary>
-        private async void KeyColorSetWithLight()
+        private async Task<int> Write_KB_BL_async()
         {
             if (System.Windows.Application.Current.Properties["currentProfilePath"] != null)
             {
@@ -106,13 +106,14 @@ namespace PredatorSense
                             // are taken as an int.
                             return BitConverter.ToInt32(recv_struct, 5);
                         });
-                        await task;
+                        int id = await task;
                         cline_stream.Close();
+                        return id;
                     }
                     catch (Exception) { }
                 }
             }
-
+            return -1;
         }
 
         #endregion
@@ -122,7 +123,7 @@ namespace PredatorSense
         /// Does the same exchange as the profile-driven overload, but sends a value built by the
         /// caller as command 11 and reads no file.
         /// </summary>
-        private async void KeyColorSetWithLight(ulong intput)
+        private async Task<int> Write_KB_BL_async(ulong intput)
         {
             try
             {
@@ -141,10 +142,12 @@ namespace PredatorSense
 
                     return BitConverter.ToInt32(recv_struct, 5);
                 });
-                await task;
+                int id = await task;
                 cline_stream.Close();
+                return id;
             }
             catch (Exception) { }
+            return -1;
         }
 
         /// <summary>
@@ -207,7 +210,7 @@ namespace PredatorSense
             catch (Exception) { }
         }
 
-        public async void Rgb_Keyboard_Set(ulong intput)
+        public async void set_rgb_kblight(ulong intput)
         {
             // When rgb_keyboard_support is false, no connection is made at all.
             if (this.rgb_keyboard_support)
@@ -240,7 +243,7 @@ namespace PredatorSense
         /// <summary>
         /// Sends command 17 and reads a 13-byte reply whose bytes 5 to 12 form a long.
         /// </summary>
-        public async void Zoom_get(uint intput)
+        public async void Get_Gaming_Sys_info(uint intput)
         {
             // Reset first, so a failed connection, a failed read or a non-zero status all leave
             // the second-fan flag false.

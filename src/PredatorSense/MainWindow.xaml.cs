@@ -13,7 +13,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.Management.Instrumentation;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -25,7 +24,7 @@ using System.Xml;
 using System.IO;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
-using System.Windows.Interactivity;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {
@@ -904,6 +903,8 @@ namespace PredatorSense
                 {
                     ComboBoxItem profile = new ComboBoxItem();
                     profile.Content = folderStr.Substring(folderStr.LastIndexOf("\\") + 1);
+                    profile.Tag = folderStr;
+                    profileName.Items.Add(profile);
 
                     // The match is an exact, case-sensitive string comparison. If no folder
                     // matches, nothing is selected.
@@ -911,8 +912,6 @@ namespace PredatorSense
                     {
                         profileName.SelectedItem = profile;
                     }
-                    profile.Tag = folderStr;
-                    profileName.Items.Add(profile);
                 }
 
             }

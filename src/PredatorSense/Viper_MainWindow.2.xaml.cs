@@ -18,15 +18,14 @@ using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using System.ComponentModel;
 using System.IO;
-using Hardcodet.Wpf.TaskbarNotification;
 using System.Threading;
 using System.Management;
 using System.Windows.Threading;
 using System.Windows.Input;
-using Hotcakes.CommerceDTO.v1;
 using System.IO.Pipes;
 using System.ServiceProcess;
 using TsDotNetLib;
+using static PredatorSense.CommonFunction;
 
 #pragma warning disable 618
 namespace PredatorSense

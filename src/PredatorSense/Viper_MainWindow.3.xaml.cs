@@ -27,6 +27,7 @@ using System.Windows.Input;
 using System.Management;
 using System.Windows.Markup;
 using System.Windows.Interop;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {
@@ -242,30 +243,6 @@ namespace PredatorSense
         }
         #endregion
 
-        /// <summary>
-        /// A lazy depth-first, pre-order walk. Each node is yielded if it is a T, and its children
-        /// are then searched too, so matches nested inside matches are also returned. A null root
-        /// yields nothing.
-        /// </summary>
-        public IEnumerable<T> FindVisualChildren<T>(DependencyObject depObj) where T : DependencyObject
-        {
-            if (depObj != null)
-            {
-                for (int i = 0; i < VisualTreeHelper.GetChildrenCount(depObj); i++)
-                {
-                    DependencyObject child = VisualTreeHelper.GetChild(depObj, i);
-                    if (child != null && child is T)
-                    {
-                        yield return (T)child;
-                    }
-
-                    foreach (T childOfChild in FindVisualChildren<T>(child))
-                    {
-                        yield return childOfChild;
-                    }
-                }
-            }
-        }
         /// <summary>
         /// Returns the first childItem found depth-first. It does not descend into a node that
         /// already matches. It returns null when there is no match or when the walk throws.

@@ -24,6 +24,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using PredatorSense.Properties;
 using TsDotNetLib;
 using Ico = System.Drawing.Icon;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {

@@ -33,6 +33,9 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Runtime.CompilerServices;
 using System.Reflection;
+using static PredatorSense.CommonFunction;
+using static PredatorSense.Win32API;
+using static TsDotNetLib.RunCmd;
 
 namespace PredatorSense
 {
@@ -927,11 +930,12 @@ namespace PredatorSense
                     if (data != null)
                     {
                         // A lighting-preset reply with a nonzero group in byte 1 updates both the
-                        // main view and, if open, the assignment window. These calls are made from
-                        // the worker thread.
+                        // main view, which is drawn on the UI thread, and, if open, the assignment
+                        // window.
                         if (data[0] == (byte)TsDotNetLib.Constants.gSense_Event.Light_preset && data[1] != 0)
                         {
-                            UpdateMainGroup(data[1]);
+                            groupIndex = data[1];
+                            this.Dispatcher.Invoke((Action)(() => UpdateMainGroup(groupIndex)));
                             if (g_window != null)
                                 g_window.UpdateAssignmentWindow(data[1]);
                         }
@@ -965,7 +969,8 @@ namespace PredatorSense
                     {
                         if (data[0] == (byte)TsDotNetLib.Constants.gSense_Event.Light_preset && data[1] != 0)
                         {
-                            UpdateMainGroup(data[1]);
+                            groupIndex = data[1];
+                            this.Dispatcher.Invoke((Action)(() => UpdateMainGroup(groupIndex)));
                             if (g_window != null)
                                 g_window.UpdateAssignmentWindow(data[1]);
                         }

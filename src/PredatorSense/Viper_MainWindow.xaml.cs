@@ -22,6 +22,8 @@ using System.Threading;
 using TsDotNetLib;
 using Forms = System.Windows.Forms;
 using System.Windows.Media.Animation;
+using static PredatorSense.CommonFunction;
+using static PredatorSense.Win32API;
 
 #pragma warning disable 1591
 

@@ -19,6 +19,7 @@ using System.Windows.Media;
 using System.Xml;
 using Registry = TsDotNetLib.Registry;
 using System.Windows.Media.Animation;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 { 
