@@ -27,7 +27,14 @@ namespace PredatorSense
                 return;
             }
 
-            // The main windows join the start as they come into the build.
+            if (loading._predator_module == PREDATOR_MODULE.Viper)
+            {
+                MainWindow = new Viper_MainWindow();
+                ShutdownMode = ShutdownMode.OnMainWindowClose;
+                MainWindow.Show();
+                return;
+            }
+            // HotKeyUI, the window for the other models, joins the start when it comes into the build.
             Shutdown();
         }
     }
