@@ -683,7 +683,7 @@ namespace PredatorSense
 		{
 			try
 			{
-				getKeyboardColor(0u);
+				Get_Gaming_Sys_info(0u);
 				WMIRegisterEvent();
 				mainUI.Visibility = Visibility.Visible;
 				// If DegreeC is missing it is created as 1, so a first run shows Celsius.
@@ -1286,7 +1286,7 @@ namespace PredatorSense
 						GetCPUFrequency();
 						GetGPUInfo(GPU_Info_Type.Frequency);
 						GetGPUInfo(GPU_Info_Type.Temperature);
-						getKeyboardColor(0u);
+						Get_Gaming_Sys_info(0u);
 						GetTemperatureAndFanSpeed();
 						GetGPUInfo(GPU_Info_Type.FanSpeed);
 						Thread.Sleep(5000);

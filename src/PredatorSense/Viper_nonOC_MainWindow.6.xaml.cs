@@ -302,7 +302,7 @@ namespace PredatorSense
             }
         }
 
-        public async void SetGpuTemperatureOffset(uint intput)
+        public async void Get_Gaming_Sys_info(uint intput)
         {
             try
             {
