@@ -27,10 +27,6 @@ namespace PredatorSense
 {
 	public partial class HotKeyUI : Window, IComponentConnector
 	{
-		internal Label FROSTCORE_rpm_title;
-		internal Label FROSTCORE_rpm;
-		internal Label FROSTCORE_rpm_unit;
-
 		/// <summary>
 		/// Rebuilds the lighting command from Main.xml under the current profile path and sends it
 		/// as command 11, the same command set_light_status uses. Nothing is sent when no profile
@@ -110,29 +106,6 @@ namespace PredatorSense
 			}
 		}
 
-		/// <summary>
-		/// Walks the visual tree depth-first and yields every descendant of type T, a parent before
-		/// its own children. A null root yields nothing, and the root itself is never yielded.
-		/// </summary>
-		public static IEnumerable<T> FindVisualChildren<T>(DependencyObject depObj) where T : DependencyObject
-		{
-			if (depObj != null)
-			{
-				for (int i = 0; i < VisualTreeHelper.GetChildrenCount(depObj); i++)
-				{
-					DependencyObject child = VisualTreeHelper.GetChild(depObj, i);
-					if (child != null && child is T)
-					{
-						yield return (T)child;
-					}
-					foreach (T childOfChild in FindVisualChildren<T>(child))
-					{
-						yield return childOfChild;
-					}
-				}
-			}
-		}
-
 		private async void set_light_status(ulong intput)
 		{
 			try
@@ -160,7 +133,7 @@ namespace PredatorSense
 		/// Does nothing unless rgb_keyboard_support is set. Otherwise it sends the value as command
 		/// 16.
 		/// </summary>
-		private async void set_led_status(ulong intput)
+		private async void set_rgb_kblight(ulong intput)
 		{
 			try
 			{
@@ -190,7 +163,7 @@ namespace PredatorSense
 		/// <summary>
 		/// Sends command 10 and reads a 13-byte reply with a 64-bit value at offset 5.
 		/// </summary>
-		private async void set_internal_speaker_volume(ulong intput)
+		private async void Get_Gaming_Sys_info(ulong intput)
 		{
 			try
 			{
@@ -214,7 +187,7 @@ namespace PredatorSense
 				{
 					groupIndex = (int)((result >> 32) & 0xFF);
 				}
-				UpdateMainGroup(groupIndex);
+				base.Dispatcher.Invoke(new Action(() => UpdateMainGroup(groupIndex)));
 				cline_stream.Close();
 			}
 			catch (Exception)
@@ -225,7 +198,7 @@ namespace PredatorSense
 		/// <summary>
 		/// Sends command 9 and discards the reply.
 		/// </summary>
-		private async void set_pp_status(ulong intput)
+		private async void SetWMI(ulong intput)
 		{
 			try
 			{
