@@ -22,6 +22,7 @@ using System.IO;
 using System.Xml;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
+using static PredatorSense.CommonFunction;
 namespace PredatorSense
 {
     public partial class HotKeyUI : Window
@@ -910,7 +911,7 @@ namespace PredatorSense
                 // The dialog receives the location, the prefix, the button tag and the macro pool
                 // folder from selectBox.Tag. Its ExecuteMethod event leads to
                 // assignmentDatasend_method.
-                g_window = new AssignmentWindow(tempLoc, r_o_or_p, btn.Tag.ToString(), selectBox.Tag.ToString());
+                g_window = new Viper_AssignmentWindow(tempLoc, r_o_or_p, btn.Tag.ToString(), selectBox.Tag.ToString());
 
                 g_window.Owner = this;
                 g_window.ExecuteMethod += new EventHandler(assignmentDatasend_method);
@@ -1048,7 +1049,7 @@ namespace PredatorSense
         {
             try
             {
-                if (this.exclude_keyinput(e.Key))
+                if (exclude_keyinput(e.Key))
                 {
                     return;
                 }
@@ -1095,7 +1096,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        di.setState("down", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        di.setState("down", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     di.setDeleteBTag(di);
                     di.ExecuteMethod += new EventHandler(ParentWPF_method);
@@ -1141,7 +1142,7 @@ namespace PredatorSense
                     }
                     else
                     {
-                        di2.setState("down", this.key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
+                        di2.setState("down", key_mapping(e.Key), "0x" + Convert.ToString(KeyInterop.VirtualKeyFromKey(e.Key), 16));
                     }
                     di2.setDeleteBTag(di2);
                     di2.ExecuteMethod += new EventHandler(ParentWPF_method);

@@ -21,6 +21,7 @@ using System.Windows.Media.Animation;
 using System.Threading;
 using System.Runtime.InteropServices.ComTypes;
 using TsDotNetLib;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {

@@ -25,6 +25,7 @@ namespace PredatorSense
             // Loads the markup and assigns the element fields; a second call returns at once
             // because _contentLoaded is already set.
             InitializeComponent();
+            InitializeWindow();
         }
     }
 }

@@ -18,6 +18,8 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.ComponentModel;
 using System.Windows.Media.Imaging;
+using static PredatorSense.CommonFunction;
+using static PredatorSense.Win32API;
 
 namespace PredatorSense
 {

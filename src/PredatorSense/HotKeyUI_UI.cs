@@ -36,6 +36,7 @@ using System.ComponentModel.Design;
 using System.Xml.Linq;
 using System.Windows.Documents;
 using Forms = System.Windows.Forms;
+using static PredatorSense.CommonFunction;
 namespace PredatorSense
 {
     /// <summary>
@@ -471,14 +472,15 @@ namespace PredatorSense
                     // Keeps only the part after the last backslash, so "...\\Gaming" becomes
                     // "Gaming".
                     lbi.Content = dir.Substring(dir.LastIndexOf("\\") + 1);
+                    lbi.Tag = dir;
+                    profileName.Items.Add(lbi);
                     // The comparison is ordinal and case-sensitive against the folder name. If no
-                    // folder matches, nothing is selected.
+                    // folder matches, nothing is selected. (The combo takes as SelectedItem only an
+                    // item it already holds.)
                     if (selectedProfileName.Equals(lbi.Content))
                     {
                         profileName.SelectedItem = lbi;
                     }
-                    lbi.Tag = dir;
-                    profileName.Items.Add(lbi);
                 }
             }
             catch (Exception)

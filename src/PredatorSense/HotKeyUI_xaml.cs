@@ -18,6 +18,7 @@ using System.Windows.Media.Animation;
 using System.Xml;
 using System.Threading;
 using TsDotNetLib;
+using static PredatorSense.CommonFunction;
 
 namespace PredatorSense
 {

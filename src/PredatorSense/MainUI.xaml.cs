@@ -25,6 +25,9 @@ using System.Windows.Threading;
 using System.Xml;
 using Microsoft.Win32;
 using TsDotNetLib;
+using static PredatorSense.CommonFunction;
+using static PredatorSense.Win32API;
+using static TsDotNetLib.RunCmd;
 
 namespace PredatorSense
 {
@@ -357,7 +360,8 @@ namespace PredatorSense
         /// by 0x80. For example, the default red #B40000 gives R = 0xB4 - 0x80 = 180 - 128 = 52.
         /// The default blue #0053E3 for zone D gives B = 227 - 128 = 99. The colours are read from
         /// the KB_Color_Line fields, so those must be set (see funcWindow_Loaded) before any switch
-        /// is toggled.
+        /// is toggled. setKBBL(ulong) takes the four on/off flags packed as selectedProfileItemFocus
+        /// packs them: zone A to D in bits 40 to 43, with 8 in the low byte.
         /// </summary>
         private async void setKBBL()
         {
@@ -373,7 +377,7 @@ namespace PredatorSense
                   (uint)(KB_Color_Line_D.R-0x80), (uint)(KB_Color_Line_D.G-0x80), (uint)(KB_Color_Line_D.B-0x80),//RGB D
              };
 
-            setKBBL(intput);
+            setKBBL((intput[0] | intput[4] << 1 | intput[8] << 2 | intput[12] << 3) << 40 | 8);
 
 
         }
@@ -626,7 +630,7 @@ namespace PredatorSense
                 string new_name = string.Empty;
 
                 bg_mask_Rectangle.Visibility = Visibility.Visible;
-                Popup_New_Hotkey_Profile newWindows = new Popup_New_Hotkey_Profile(mainDir);
+                Popup_New_Hotkey_Profile newWindows = new Popup_New_Hotkey_Profile(mainDir, 0, "");
 
                 newWindows.Owner = this;
                 newWindows.ShowDialog();
@@ -660,7 +664,7 @@ namespace PredatorSense
                     else
                     {
                         edit_Click(null, null);
-                        CreateNewProfile(new_name);
+                        CreateNewProfile(new_name, true);
                     }
                 }
                 else
@@ -878,7 +882,7 @@ namespace PredatorSense
 
                 if (isWatcherAlive > 0)
                 {
-                    ShellExecute(IntPtr.Zero, null, Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\PSLauncher.exe", launcher_args, null, 0);
+                    ShellExecute(IntPtr.Zero, null, System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\PSLauncher.exe", launcher_args, null, 0);
                 }
             }
             catch (Exception)
