@@ -27,15 +27,13 @@ namespace PredatorSense
                 return;
             }
 
+            // The main window for the detected model; closing it ends the program.
             if (loading._predator_module == PREDATOR_MODULE.Viper)
-            {
                 MainWindow = new Viper_MainWindow();
-                ShutdownMode = ShutdownMode.OnMainWindowClose;
-                MainWindow.Show();
-                return;
-            }
-            // HotKeyUI, the window for the other models, joins the start when it comes into the build.
-            Shutdown();
+            else
+                MainWindow = new HotKeyUI();
+            ShutdownMode = ShutdownMode.OnMainWindowClose;
+            MainWindow.Show();
         }
     }
 }

@@ -8,7 +8,8 @@
  * come from PSSvc.ini beside the executable, which a tester edits. Requests and replies share
  * TsDotNetLib's wire format: one command byte, then per value an Int32 byte count and the value's
  * little-endian bytes. Started by hand it serves until a key or Ctrl+C; started by the service
- * manager it runs through ServiceBase.Run.
+ * manager it runs through ServiceBase.Run, as PSSvc and, in the same process, as the overclock
+ * service ite_OC_service, which the program checks before it uses that service's pipe.
  */
 using System;
 using System.Collections.Generic;
@@ -30,6 +31,9 @@ namespace PSSvc
         const string ServicePipe = "predatorsense_service_namedpipe";
         const string GamingCenterPipe = "gamingcenter_service";
         const string OverclockPipe = "ite_oc_service_pipe";
+        const string OverclockService = "ite_OC_service";
+        /// <summary>The ite_OC_service entry when run by the service manager, else null.</summary>
+        static ServiceBase overclockService;
         static string AgentPipe;
 
         /// <summary>CommonFunction.System_Health_Information_Index (command 32) to its setting.</summary>
@@ -46,7 +50,8 @@ namespace PSSvc
         {
             if (OperatingSystem.IsWindows() && !Environment.UserInteractive)
             {
-                ServiceBase.Run(new Service());
+                overclockService = new Service(OverclockService);
+                ServiceBase.Run(new ServiceBase[] { new Service("PSSvc"), overclockService });
                 return;
             }
             Start();
@@ -63,14 +68,20 @@ namespace PSSvc
         [SupportedOSPlatform("windows")]
         class Service : ServiceBase
         {
-            public Service()
+            public Service(string name)
             {
-                ServiceName = "PSSvc";
+                ServiceName = name;
             }
 
             protected override void OnStart(string[] args)
             {
-                Start();
+                lock (sync)
+                {
+                    if (AgentPipe == null)
+                    {
+                        Start();
+                    }
+                }
             }
         }
 
@@ -300,6 +311,17 @@ namespace PSSvc
                     case (byte)IPCMethods.IPCCMD_TYPE.CMD_SET_KBBL:
                         return Store("kbbl", arg, Int(0));
                     case (byte)IPCMethods.IPCCMD_TYPE.CMD_CLOSE:
+                        // The program waits for ite_OC_service to stop, then relaunches it; the
+                        // stand-in stops that service entry (its pipes go on) and starts it again.
+                        if (OperatingSystem.IsWindows() && overclockService != null)
+                        {
+                            Task.Run(() =>
+                            {
+                                overclockService.Stop();
+                                Thread.Sleep(3000);
+                                new ServiceController(OverclockService).Start();
+                            });
+                        }
                         return null;
                 }
             }
