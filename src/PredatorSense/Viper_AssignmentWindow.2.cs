@@ -25,39 +25,7 @@ namespace PredatorSense
                     string button_number = profileName.Substring(1, 1);
                     profileName = "rpo".Substring(group - 1, 1) + button_number;
 
-                    string assignFuncStringValue = Registry.GetStringLM(@"SOFTWARE\OEM\PredatorSense\group" + group, button_number);
-                    string[] compareArray = new string[3] { "disSKey", "Fan", "Media" };
-                    if (assignFuncStringValue != "")
-                    {
-                        bool bfind = false;
-                        for (int i = 0; i < compareArray.Length; i++)
-                        {
-                            if (assignFuncStringValue == compareArray[i])
-                            {
-                                bfind = true;
-                                selectType.SelectedIndex = 0;
-                                cb_select_content.SelectedIndex = i;
-                                break;
-                            }
-                        }
-                        if (!bfind)
-                        {
-                            selectType.SelectedIndex = 1;
-                            string str_macroname = System.IO.Path.GetFileName(assignFuncStringValue);
-                            for (int i = 1; i < cb_select_content.Items.Count; i++)
-                            {
-                                if (str_macroname == cb_select_content.Items[i].ToString())
-                                {
-                                    cb_select_content.SelectedIndex = i;
-                                    break;
-                                }
-                            }
-                        }
-                    }
-                    else
-                    {
-                        this.selectType.SelectedIndex = 2;
-                    }
+                    SelectAssignment(Registry.GetStringLM(@"SOFTWARE\OEM\PredatorSense\group" + group, button_number));
                 }
                 catch (Exception)
                 {

@@ -146,6 +146,20 @@ namespace PredatorSense
             {
                 assignFuncStringValue = Registry.GetStringLM(@"SOFTWARE\OEM\PredatorSense\group3", button_number);
             }
+            SelectAssignment(assignFuncStringValue);
+
+            //20181130_add_new_macro_botton
+            g_profile_folder = profile_folder;
+            new_name = "";
+            new_name_list = new List<string>();
+        }
+
+        /// <summary>
+        /// Preselects a stored assignment: one of the three functions, a macro of the pool by its
+        /// file name, or None when the value is empty.
+        /// </summary>
+        private void SelectAssignment(string assignFuncStringValue)
+        {
             // The order matches the items that the type-0 handler adds (disSKey, Fan, Media), so a
             // match's index is used directly as the content selection.
             string[] compareArray = new string[3] { "disSKey", "Fan", "Media" };
@@ -186,11 +200,6 @@ namespace PredatorSense
                 // handler hides the content controls and enables Apply.
                 this.selectType.SelectedIndex = 2;
             }
-
-            //20181130_add_new_macro_botton
-            g_profile_folder = profile_folder;
-            new_name = "";
-            new_name_list = new List<string>();
         }
 
         /// <summary>
