@@ -569,7 +569,7 @@ namespace PredatorSense
                 this.lighting_main_Grid.Visibility = Visibility.Hidden;
                 this.Overclock_main_Grid.Visibility = Visibility.Hidden;
                 this.FanContol_main_Grid.Visibility = Visibility.Hidden;
-                this.monitoring_main_Grid.Visibility = Visibility.Hidden;
+                this.monitoring_main_Grid.Visibility = Visibility.Visible;
             }
         }
 

@@ -631,7 +631,7 @@ namespace PredatorSense
 				lighting_main_Grid.Visibility = Visibility.Hidden;
 				Overclock_main_Grid.Visibility = Visibility.Hidden;
 				FanContol_main_Grid.Visibility = Visibility.Hidden;
-				monitoring_main_Grid.Visibility = Visibility.Hidden;
+				monitoring_main_Grid.Visibility = Visibility.Visible;
 			}
 		}
 

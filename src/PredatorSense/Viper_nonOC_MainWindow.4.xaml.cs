@@ -960,7 +960,6 @@ namespace PredatorSense {
                     return;
                 }
 
-                if (delayTime.Text == "") { delayTime.Text = "0"; }
                 recording_stop_Button.Visibility = Visibility.Visible;
                 recording_start_Button.Visibility = Visibility.Hidden;
                 record_onoff(false);

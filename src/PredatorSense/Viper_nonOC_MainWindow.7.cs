@@ -292,9 +292,9 @@ namespace PredatorSense
         }
 
         /// <summary>
-        /// Stands in for the RGB lighting write of an effect: the zone request in config goes to the
-        /// service as command 11, as getGroupColor sends it, and each zone's colour as command 16
-        /// through setKeyboardColor. Runs on a pool thread.
+        /// Stands in for the RGB lighting write of an effect: the zone pattern in config goes to the
+        /// service as command 11, shifted to bit 40 plus 8, as getGroupColor sends it. Runs on a
+        /// pool thread.
         /// </summary>
         private void setBacklight(WriteRGBInfo w)
         {
@@ -302,14 +302,10 @@ namespace PredatorSense
             {
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
                 cline_stream.Connect();
-                IPCMethods.SendCommandByNamedPipe(cline_stream, 11, new object[] { w.config });
+                IPCMethods.SendCommandByNamedPipe(cline_stream, 11, new object[] { w.config << 40 | 0x08 });
                 cline_stream.WaitForPipeDrain();
                 cline_stream.Read(new byte[9], 0, 9);
                 cline_stream.Close();
-                for (int i = 0; i < w.colors.Count; i++)
-                {
-                    setKeyboardColor(((UInt64)1 << i) | ((UInt64)w.colors[i].R << 8) | ((UInt64)w.colors[i].G << 16) | ((UInt64)w.colors[i].B << 24));
-                }
             }
             catch (Exception)
             {
