@@ -150,7 +150,8 @@ namespace PredatorSense
                 return;
 
             };
-            new System.Threading.Thread(work).Start();
+            // A background thread, so that a quit while Connect still waits ends the program.
+            new System.Threading.Thread(work) { IsBackground = true }.Start();
 
             SvcCheckTimer = new DispatcherTimer();
             SvcCheckTimer.Tick += new System.EventHandler(SvcCheckTimer_Tick);
