@@ -163,7 +163,7 @@ namespace PredatorSense
 		/// <summary>
 		/// Sends command 10 and reads a 13-byte reply with a 64-bit value at offset 5.
 		/// </summary>
-		private async void Get_Gaming_Sys_info(ulong intput)
+		private async void set_internal_speaker_volume(ulong intput)
 		{
 			try
 			{
@@ -246,7 +246,7 @@ namespace PredatorSense
 			}
 		}
 
-		private async void check_sys_fan2_support(uint intput)
+		private async void Get_Gaming_Sys_info(uint intput)
 		{
 			try
 			{

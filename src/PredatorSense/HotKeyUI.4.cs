@@ -188,10 +188,7 @@ namespace PredatorSense
                 else
                     UpdateImage(OSD, "btn_checkbox_on.png");
 
-                // Read before the current profile is loaded, so that its zone colours are applied.
-                rgb_keyboard_support = Registry.CheckLM("SOFTWARE\\OEM\\PredatorSense", "RGB_Keyboard_Support") == 1;
-                check_sys_fan2_support(0);
-                reloadProfileName();
+                set_internal_speaker_volume(0);
                 this.SourceInitialized += MainWindows_SourceInitialized;
 
                 // The log is kept only when the registry names this program under the Log key.
@@ -242,7 +239,7 @@ namespace PredatorSense
 
         /// <summary>
         /// Shows the group and makes it the keyboard's active group through the gaming settings
-        /// (Light_preset, group in byte 1), the group that Get_Gaming_Sys_info reads back.
+        /// (Light_preset, group in byte 1), the group that set_internal_speaker_volume reads back.
         /// </summary>
         private void Set_Key_Group(int group)
         {

@@ -208,6 +208,10 @@ namespace PredatorSense
                     KB_Color_Line_C = ((SolidColorBrush)onOffC_Color_Button.Background).Color;
                     KB_Color_Line_D = ((SolidColorBrush)onOffD_Color_Button.Background).Color;
                 }
+
+                // The current profile is applied once the keyboard's colour support and zone
+                // colours are known.
+                reloadProfileName();
             }
             catch (Exception ex)
             {

@@ -251,7 +251,6 @@ namespace PredatorSense
                     UpdateImage(OSD, "btn_checkbox_on.png");
 
                 GetWMI_Group(0);
-                reloadProfileName();
                 // MainWindows_SourceInitialized runs later, once the window's native handle
                 // exists, not during this constructor.
                 this.SourceInitialized += MainWindows_SourceInitialized;

@@ -62,6 +62,69 @@ namespace PredatorSense
         {
             color_Popup.IsOpen = false;
         }
+
+        /// <summary>
+        /// Sets the colour of the radio button to the zone of the open popup, as HotKeyUI's twin
+        /// does: to the keyboard, the zone's button, the recent colours (when it is not a basic
+        /// one), and the profile's Main.xml, which setRegeditKey copies into the registry.
+        /// </summary>
+        private void Color_RadioButtob_Checked(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Color theColor = ((SolidColorBrush)((RadioButton)sender).Background).Color;
+                // Unchecked again, so that the same colour can be chosen for the next zone.
+                ((RadioButton)sender).IsChecked = false;
+
+                ulong rgb_setting = (ulong)1 << (g_current_setting_color_index - 1);
+                rgb_setting = rgb_setting | ((ulong)theColor.R << 8) | ((ulong)theColor.G << 16) | ((ulong)theColor.B << 24);
+                set_rgb_kblight(rgb_setting);
+
+                if (1 == g_current_setting_color_index)
+                {
+                    onOffA_Color_Button.Background = new SolidColorBrush(theColor);
+                    KB_Color_Line_A = theColor;
+                }
+                else if (2 == g_current_setting_color_index)
+                {
+                    onOffB_Color_Button.Background = new SolidColorBrush(theColor);
+                    KB_Color_Line_B = theColor;
+                }
+                else if (3 == g_current_setting_color_index)
+                {
+                    onOffC_Color_Button.Background = new SolidColorBrush(theColor);
+                    KB_Color_Line_C = theColor;
+                }
+                else if (4 == g_current_setting_color_index)
+                {
+                    onOffD_Color_Button.Background = new SolidColorBrush(theColor);
+                    KB_Color_Line_D = theColor;
+                }
+
+                string set_current_color_hex_value = string.Format("#{0:X2}{1:X2}{2:X2}", theColor.R, theColor.G, theColor.B);
+                if (Array.IndexOf(basic_color_table, set_current_color_hex_value) < 0)
+                {
+                    // Newest first: the colour moves to the front, and a new one pushes the last out.
+                    int at = Array.IndexOf(g_recent_color, set_current_color_hex_value);
+                    Array.Copy(g_recent_color, 0, g_recent_color, 1, (at < 0 ? g_recent_color.Length : at + 1) - 1);
+                    g_recent_color[0] = set_current_color_hex_value;
+                    for (int i = 0; i < g_recent_color.Length; i++)
+                    {
+                        Registry.SetStringLM("SOFTWARE\\OEM\\PredatorSense\\light_setting", "recent_color" + (i + 1).ToString(), g_recent_color[i]);
+                    }
+                }
+
+                pre_check_LightColor_note(Application.Current.Properties["currentProfileName"].ToString());
+                XmlDocument doc = new XmlDocument();
+                doc.Load(Application.Current.Properties["currentProfilePath"] + "\\Main.xml");
+                ((XmlElement)doc.SelectSingleNode("ROOT/LightColor")).SetAttribute("current_color" + g_current_setting_color_index.ToString(), set_current_color_hex_value);
+                doc.Save(Application.Current.Properties["currentProfilePath"] + "\\Main.xml");
+                setRegeditKey();
+            }
+            catch (Exception)
+            {
+            }
+        }
         #endregion
 
         #region set OC_UI
