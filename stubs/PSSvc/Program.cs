@@ -17,6 +17,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.ServiceProcess;
 using System.Text;
@@ -85,11 +86,16 @@ namespace PSSvc
             }
         }
 
+        [DllImport("kernel32.dll")]
+        static extern uint WTSGetActiveConsoleSessionId();
+
         static void Start()
         {
             LoadSettings();
-            // Run as a service it sits in session 0: AgentSession names the user's session.
-            AgentPipe = "predatorsense_admin_agent_" + Number("AgentSession", Process.GetCurrentProcess().SessionId);
+            // Run as a service it sits in session 0, so it names the pipe after the active console
+            // session, the user's; AgentSession overrides either.
+            int session = overclockService != null ? (int)WTSGetActiveConsoleSessionId() : Process.GetCurrentProcess().SessionId;
+            AgentPipe = "predatorsense_admin_agent_" + Number("AgentSession", session);
             state["group"] = (ulong)Number("Group", 1);
             state["system config"] = 14 | (ulong)Number("TurboButton", 1) << 8 | (ulong)Number("CpuFanAuto", 1) << 16
                                    | (ulong)Number("SysFanAuto", 1) << 24 | (ulong)Number("S3Lighting", 0) << 32;
@@ -356,7 +362,7 @@ namespace PSSvc
             byte[] buffer = new byte[17];
             buffer[0] = (byte)Constants.gSense_Event.Light_preset;
             buffer[1] = (byte)Get("group");
-            buffer[12] = (byte)Number("PowerLimit", 100);
+            buffer[12] = (byte)Number("PowerLimit", 20);
             return buffer;
         }
 
