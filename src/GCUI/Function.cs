@@ -35,6 +35,9 @@ namespace GCUI
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
+
         /// <summary>
         /// Rounds the real DPI down to one of four supported folders: 110 gives 96, 150 gives 144
         /// and 240 gives 192. Anything below 120, including values under 96, stays at 96.
@@ -45,6 +48,7 @@ namespace GCUI
             IntPtr hdc = GetDC(IntPtr.Zero);
             int dpi = 96;
             double scale = (double)GetDeviceCaps(hdc, LOGPIXELSX);
+            ReleaseDC(IntPtr.Zero, hdc);
 
             if (scale != 96)
             {
@@ -146,10 +150,11 @@ namespace GCUI
 
             try
             {
-                rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                rk = rk.OpenSubKey(path);
-
-                Value = Convert.ToInt32(rk.GetValue(key));
+                using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                using (rk = baseKey.OpenSubKey(path))
+                {
+                    Value = Convert.ToInt32(rk.GetValue(key));
+                }
             }
             catch (Exception)
             {
@@ -169,10 +174,11 @@ namespace GCUI
 
             try
             {
-                rk = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                rk = rk.OpenSubKey(path);
-
-                Value = rk.GetValue(key).ToString();
+                using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                using (rk = baseKey.OpenSubKey(path))
+                {
+                    Value = rk.GetValue(key).ToString();
+                }
             }
             catch (Exception)
             {
@@ -255,7 +261,8 @@ namespace GCUI
         {
             try
             {
-                var sc3 = new ServiceController("XTU3SERVICE");
+                using (var sc3 = new ServiceController("XTU3SERVICE"))
+                {
                 for (int i = 1; i <= 3; i++)
                 {
                     // Status is cached by ServiceController; the WaitForStatus call below
@@ -269,6 +276,7 @@ namespace GCUI
 
                 if (sc3 != null)
                     sc3.Close();
+                }
             }
             catch
             {
