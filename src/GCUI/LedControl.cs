@@ -108,13 +108,15 @@ namespace GCUI
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut);
-                    pipeClient.Connect();
-                    IPCMethods.SendCommandByNamedPipe(pipeClient, 18, input);
-                    pipeClient.WaitForPipeDrain();
-                    pipeClient.Read(kSvcCmdWMISetAlririoGamingLedBehaviorResult, 0, kSvcCmdWMISetAlririoGamingLedBehaviorResult.Length);
-                    returnValue = BitConverter.ToInt64(kSvcCmdWMISetAlririoGamingLedBehaviorResult, 5);
-                    pipeClient.Close();
+                    using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
+                    {
+                        pipeClient.Connect();
+                        IPCMethods.SendCommandByNamedPipe(pipeClient, 18, input);
+                        pipeClient.WaitForPipeDrain();
+                        pipeClient.Read(kSvcCmdWMISetAlririoGamingLedBehaviorResult, 0, kSvcCmdWMISetAlririoGamingLedBehaviorResult.Length);
+                        returnValue = BitConverter.ToInt64(kSvcCmdWMISetAlririoGamingLedBehaviorResult, 5);
+                        pipeClient.Close();
+                    }
 
                     Log.LogWrite(Function._log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "Output: " + returnValue);
                     string buf = "";
@@ -172,13 +174,15 @@ namespace GCUI
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut);
-                    pipeClient.Connect();
-                    IPCMethods.SendCommandByNamedPipe(pipeClient, 19, input);
-                    pipeClient.WaitForPipeDrain();
-                    pipeClient.Read(kSvcCmdWMISetAlririoGamingRgbSettingResult, 0, kSvcCmdWMISetAlririoGamingRgbSettingResult.Length);
-                    returnValue = BitConverter.ToInt64(kSvcCmdWMISetAlririoGamingRgbSettingResult, 5);
-                    pipeClient.Close();
+                    using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
+                    {
+                        pipeClient.Connect();
+                        IPCMethods.SendCommandByNamedPipe(pipeClient, 19, input);
+                        pipeClient.WaitForPipeDrain();
+                        pipeClient.Read(kSvcCmdWMISetAlririoGamingRgbSettingResult, 0, kSvcCmdWMISetAlririoGamingRgbSettingResult.Length);
+                        returnValue = BitConverter.ToInt64(kSvcCmdWMISetAlririoGamingRgbSettingResult, 5);
+                        pipeClient.Close();
+                    }
 
                     Log.LogWrite(Function._log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "Output: " + returnValue);
                     string buf = "";
@@ -242,12 +246,14 @@ namespace GCUI
             try
             {
                 // Get LED RGB setting
-                NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut);
-                pipeClient.Connect();
-                IPCMethods.SendCommandByNamedPipe(pipeClient, 17, input);
-                pipeClient.WaitForPipeDrain();
-                pipeClient.Read(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 0, kSvcCmdWMIGetAlririoGamingRgbSettingResult.Length);
-                pipeClient.Close();
+                using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
+                {
+                    pipeClient.Connect();
+                    IPCMethods.SendCommandByNamedPipe(pipeClient, 17, input);
+                    pipeClient.WaitForPipeDrain();
+                    pipeClient.Read(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 0, kSvcCmdWMIGetAlririoGamingRgbSettingResult.Length);
+                    pipeClient.Close();
+                }
                 returnValue = BitConverter.ToInt64(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 5);
 
                 Log.LogWrite(Function._log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "kSvcCmdWMIGetAlririoGamingRgbSetting Output: " + returnValue);
@@ -268,12 +274,14 @@ namespace GCUI
                 Log.LogWrite(Function._log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "kSvcCmdWMIGetAlririoGamingRgbSetting Buffer: " + buf);
 
                 // Get LED behavior setting
-                pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut);
-                pipeClient.Connect();
-                IPCMethods.SendCommandByNamedPipe(pipeClient, 16, input);
-                pipeClient.WaitForPipeDrain();
-                pipeClient.Read(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 0, kSvcCmdWMIGetAlririoGamingRgbSettingResult.Length);
-                pipeClient.Close();
+                using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
+                {
+                    pipeClient.Connect();
+                    IPCMethods.SendCommandByNamedPipe(pipeClient, 16, input);
+                    pipeClient.WaitForPipeDrain();
+                    pipeClient.Read(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 0, kSvcCmdWMIGetAlririoGamingRgbSettingResult.Length);
+                    pipeClient.Close();
+                }
                 returnValue = BitConverter.ToInt64(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 5);
 
                 Log.LogWrite(Function._log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "kSvcCmdWMIGetAlririoGamingLedBehavior Output: " + returnValue);
@@ -444,12 +452,14 @@ namespace GCUI
             byte[] kSvcCmdWMIGetAlririoGamingSysConfigResult = new byte[13];
             try
             {
-                NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut);
-                pipeClient.Connect();
-                IPCMethods.SendCommandByNamedPipe(pipeClient, 21, input);
-                pipeClient.WaitForPipeDrain();
-                pipeClient.Read(kSvcCmdWMIGetAlririoGamingSysConfigResult, 0, kSvcCmdWMIGetAlririoGamingSysConfigResult.Length);
-                pipeClient.Close();
+                using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
+                {
+                    pipeClient.Connect();
+                    IPCMethods.SendCommandByNamedPipe(pipeClient, 21, input);
+                    pipeClient.WaitForPipeDrain();
+                    pipeClient.Read(kSvcCmdWMIGetAlririoGamingSysConfigResult, 0, kSvcCmdWMIGetAlririoGamingSysConfigResult.Length);
+                    pipeClient.Close();
+                }
                 ReturnCode = (int)kSvcCmdWMIGetAlririoGamingSysConfigResult[5];
                 TurboButtonControlSetting = (int)kSvcCmdWMIGetAlririoGamingSysConfigResult[6];
                 CpuFanSpeedSetting = (int)kSvcCmdWMIGetAlririoGamingSysConfigResult[7];
@@ -490,12 +500,14 @@ namespace GCUI
                     Log.LogWrite(Function._log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "Input: " + input);
 
                     byte[] kSvcCmdWMISetAlririoGamingSysConfigResult = new byte[13];
-                    NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut);
-                    pipeClient.Connect();
-                    IPCMethods.SendCommandByNamedPipe(pipeClient, 22, input);
-                    pipeClient.WaitForPipeDrain();
-                    pipeClient.Read(kSvcCmdWMISetAlririoGamingSysConfigResult, 0, kSvcCmdWMISetAlririoGamingSysConfigResult.Length);
-                    pipeClient.Close();
+                    using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
+                    {
+                        pipeClient.Connect();
+                        IPCMethods.SendCommandByNamedPipe(pipeClient, 22, input);
+                        pipeClient.WaitForPipeDrain();
+                        pipeClient.Read(kSvcCmdWMISetAlririoGamingSysConfigResult, 0, kSvcCmdWMISetAlririoGamingSysConfigResult.Length);
+                        pipeClient.Close();
+                    }
                     returnValue = (int)kSvcCmdWMISetAlririoGamingSysConfigResult[5];
 
                     string buf = "";
