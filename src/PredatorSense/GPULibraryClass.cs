@@ -8,10 +8,11 @@ namespace PredatorSense
         // 取得顯示卡數量
         public async static Task<int> GetGraphicCount()
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int graphicCount = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 19);
@@ -27,16 +28,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 取得 GPU 時脈速度
         public async static Task<int> GetGPUCoreFrequency(int graphic_card_index)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int GPU_Clock_Speed = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 20, graphic_card_index);
@@ -52,16 +55,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 取得 GPU 最大時脈速度
         public async static Task<int> GetGPUMaxFrequency(int graphic_card_index)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int GPU_Max_Clock_Speed = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 21, graphic_card_index);
@@ -77,16 +82,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 取得 GPU 使用量 / 負載
         public async static Task<int> GetGPUUsageLoading(int graphic_card_index)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int usage = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 22, graphic_card_index);
@@ -102,6 +109,7 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
@@ -109,10 +117,11 @@ namespace PredatorSense
         // 取得 GPU 溫度
         public async static Task<int> GetGPUTemperature(int graphic_card_index)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int temperature = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 23, graphic_card_index);
@@ -128,16 +137,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 取得 GPU 風扇轉速
         public async static Task<int> GetGPUFanSpeed(int graphic_card_index)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int rtn_CON_FAN_REPORT_SPEED = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 24, graphic_card_index);
@@ -153,16 +164,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 取得 GPU 最大風扇轉速
         public async static Task<int> GetGPUMaxFanSpeed(int graphic_card_index)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int rtn_CON_FAN_MAX_REPORT_SPEED = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 25, graphic_card_index);
@@ -178,16 +191,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 取得 GPU 自動調整加速模組狀態
         public async static Task<int> GetGPUCoprocStatus()
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int ret_CONN_COPROC_STATUS = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 26);
@@ -203,16 +218,18 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
         // 設定 GPU 超頻等級
         public async static Task<int> SetGPUOverclockLevel(CommonFunction.Overclocked_Level level)
         {
+            NamedPipeClientStream cline_stream = null;
             try
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                await Task.Run(() => cline_stream.Connect()).ConfigureAwait(false);
                 int ret_CON_SET_OVERCLOCK = await Task.Run(() =>
                 {
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(cline_stream, 27, (int)level);
@@ -228,6 +245,7 @@ namespace PredatorSense
             }
             catch (System.Exception)
             {
+                if (cline_stream != null) cline_stream.Close();
                 return -1;
             }
         }
