@@ -34,12 +34,26 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll", EntryPoint = "GetDC")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
+        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
+        private static int GetScreenDeviceCaps(int index)
+        {
+            IntPtr hdc = GetDC(IntPtr.Zero);
+            try
+            {
+                return GetDeviceCaps(hdc, index);
+            }
+            finally
+            {
+                ReleaseDC(IntPtr.Zero, hdc);
+            }
+        }
         /// <summary>
         /// Reads the DPI from a device context for the whole screen, since the window handle passed
         /// is null; the constructor reads only the X value.
         /// </summary>
-        internal static double GetDpiX { get { return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX); } }
-        internal static double GetDpiY { get { return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSY); } }
+        internal static double GetDpiX { get { return GetScreenDeviceCaps(LOGPIXELSX); } }
+        internal static double GetDpiY { get { return GetScreenDeviceCaps(LOGPIXELSY); } }
         public Go_to_macro_page_pop(string key_number)
         {
             
