@@ -572,14 +572,14 @@ namespace PredatorSense
                     element = (XmlElement)node;
 
                     // Only KEY entries whose type equals the localised macro tab text get their
-                    // path updated. Every occurrence of the old name is replaced, so
-                    // "...\Old\MacroKeyPool\m1" becomes "...\New\MacroKeyPool\m1".
+                    // path updated. Only the old name as the folder holding MacroKeyPool is
+                    // replaced, so "...\Old\MacroKeyPool\m1" becomes "...\New\MacroKeyPool\m1".
                     if (element.GetAttribute("type").Equals(Startup.langRd["KUI_TAB_MACRO"].ToString()))
                     {
                         atrinute_data = element.GetAttributeNode("path");
                         attr = atrinute_data.Value;
 
-                        attr = attr.Replace(content_string, textbox.Text);
+                        attr = attr.Replace("\\" + content_string + "\\MacroKeyPool\\", "\\" + textbox.Text + "\\MacroKeyPool\\");
 
                         element.SetAttribute("path", attr);
                     }
