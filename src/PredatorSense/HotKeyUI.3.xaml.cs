@@ -525,6 +525,9 @@ namespace PredatorSense
                     var textBoxInComboBox = (TextBox)selectBox.Template.FindName("PART_EditableTextBox", selectBox);
                     if (textBoxInComboBox != null)
                     {
+                        TextCompositionManager.RemovePreviewTextInputStartHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
+                        TextCompositionManager.RemovePreviewTextInputUpdateHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
+                        textBoxInComboBox.TextChanged -= new TextChangedEventHandler(this.TextChanged_CheckInvalidCharacters);
                         TextCompositionManager.AddPreviewTextInputStartHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
                         TextCompositionManager.AddPreviewTextInputUpdateHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
 
@@ -539,6 +542,9 @@ namespace PredatorSense
                         var textBoxInComboBox = (TextBox)selectBox.Template.FindName("PART_EditableTextBox", selectBox);
                         if (textBoxInComboBox != null)
                         {
+                            TextCompositionManager.RemovePreviewTextInputStartHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
+                            TextCompositionManager.RemovePreviewTextInputUpdateHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
+                            textBoxInComboBox.TextChanged -= new TextChangedEventHandler(this.TextChanged_CheckInvalidCharacters);
                             TextCompositionManager.AddPreviewTextInputStartHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
                             TextCompositionManager.AddPreviewTextInputUpdateHandler(textBoxInComboBox, PreviewTextInput_CheckInvalidCharacters);
 
