@@ -96,7 +96,15 @@ namespace PredatorSense
             {
                 // GetDC with IntPtr.Zero asks for the device context of the whole screen, so the
                 // result is the same for every window; it is read again on each property access.
-                return (double)GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSY);
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try
+                {
+                    return (double)GetDeviceCaps(hdc, LOGPIXELSY);
+                }
+                finally
+                {
+                    ReleaseDC(IntPtr.Zero, hdc);
+                }
             }
         }
         /// <summary>
@@ -107,7 +115,15 @@ namespace PredatorSense
         {
             get
             {
-                return (double)GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX);
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try
+                {
+                    return (double)GetDeviceCaps(hdc, LOGPIXELSX);
+                }
+                finally
+                {
+                    ReleaseDC(IntPtr.Zero, hdc);
+                }
             }
         }
         /// <summary>

@@ -17,6 +17,9 @@ namespace PredatorSense
         [DllImport("user32.dll")]
         public static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [DllImport("user32.dll")]
+        public static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
+
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
