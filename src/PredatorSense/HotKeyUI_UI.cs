@@ -537,9 +537,20 @@ namespace PredatorSense
                     new_copyDirPath = System.IO.Path.Combine(mainDir, new_copyDir);
                     if (!System.IO.Directory.Exists(new_copyDirPath))
                     {
-                        // The copy is recursive. If copying fails partway, the new folder and list
-                        // entry are still created with whatever was copied.
-                        DirectoryCopy((String)System.Windows.Application.Current.Properties["currentProfilePath"], new_copyDirPath, true);
+                        // The copy is recursive. If copying fails partway, the partly copied folder
+                        // is removed and no list entry is created.
+                        try
+                        {
+                            DirectoryCopy((String)System.Windows.Application.Current.Properties["currentProfilePath"], new_copyDirPath, true);
+                        }
+                        catch (Exception)
+                        {
+                            if (System.IO.Directory.Exists(new_copyDirPath))
+                            {
+                                System.IO.Directory.Delete(new_copyDirPath, true);
+                            }
+                            throw;
+                        }
                         ListBoxItem lbi = new ListBoxItem();
                         lbi.Content = new_copyDir;
                         lbi.Tag = new_copyDirPath;
@@ -572,9 +583,8 @@ namespace PredatorSense
 
         #region DirectoryCopy
         /// <summary>
-        /// Copies files and, when copySubDirs is set, whole subtrees. Each call has its own catch,
-        /// so a failure stops the remaining files and subfolders of that folder only, and the
-        /// parent call goes on with its next subfolder.
+        /// Copies files and, when copySubDirs is set, whole subtrees. A failure in any folder is
+        /// passed on to the caller, so the whole copy stops.
         /// </summary>
         private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
         {
@@ -619,7 +629,7 @@ namespace PredatorSense
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
         #endregion
@@ -674,6 +684,10 @@ namespace PredatorSense
                         else
                         {
                             isZipOk = false;
+                            if (System.IO.Directory.Exists(mainDir + newName))
+                            {
+                                System.IO.Directory.Delete(mainDir + newName, true);
+                            }
                         }
                     }
 
