@@ -873,8 +873,9 @@ namespace PredatorSense
             try
             {
                 comboBoxText = (TextBox)Keyboard.FocusedElement;
-                // A LostKeyboardFocus handler is attached on each key press, so leaving the box
+                // A single LostKeyboardFocus handler is kept on the text box, so leaving the box
                 // also commits through edited_LostKeyboardFocus.
+                comboBoxText.LostKeyboardFocus -= new KeyboardFocusChangedEventHandler(edited_LostKeyboardFocus);
                 comboBoxText.LostKeyboardFocus += new KeyboardFocusChangedEventHandler(edited_LostKeyboardFocus);
                 if (e.Key == Key.Return)
                 {
@@ -918,6 +919,7 @@ namespace PredatorSense
                 if (textBox != null)
                 {
                     Keyboard.Focus(textBox);
+                    textBox.LostKeyboardFocus -= new KeyboardFocusChangedEventHandler(selectBoxText_LostFocus);
                     textBox.LostKeyboardFocus += new KeyboardFocusChangedEventHandler(selectBoxText_LostFocus);
                 }
             }
