@@ -25,6 +25,8 @@ namespace PredatorSense
             foreach (string instanceName in instanceNames)
                 try
                 {
+                    if (count >= networkInterface.Length)
+                        Array.Resize(ref networkInterface, count + 1);
                     networkInterface[count] = new PerformanceCounter("Network Interface", "Bytes Received/sec", instanceName);
                     count++;
                 }
