@@ -262,76 +262,76 @@ namespace PredatorSense
             if (Registry.ValueExistsLM(@"SOFTWARE\OEM\PredatorSense\LightSetting", "LightingProfile") == true)
             {
                 this.current_lighting_profile = Registry.GetStringLM(@"SOFTWARE\OEM\PredatorSense\LightSetting", "LightingProfile");
-                if (Directory.Exists(CommonFunction.lighting_profile_path + current_lighting_profile))
+            }
+            if (Directory.Exists(CommonFunction.lighting_profile_path + current_lighting_profile))
+            {
+                try
                 {
-                    try
+                    LightingProfileXML LightingProfile = new LightingProfileXML(CommonFunction.lighting_profile_path + current_lighting_profile);
+                    clearAllcolorRadioBtnCheck();
+
+                    for (int i = 0; i < TabitemName.Length; i++)
                     {
-                        LightingProfileXML LightingProfile = new LightingProfileXML(CommonFunction.lighting_profile_path + current_lighting_profile);
-                        clearAllcolorRadioBtnCheck();
-
-                        for (int i = 0; i < TabitemName.Length; i++)
+                        string radioName = "Lighting" + TabitemName[i] + "_Checkbox";
+                        object obj = FindName(radioName);
+                        CheckBox checkBox = obj as CheckBox;
+                        checkBox.IsChecked = new bool?(LightingProfile.lightingeffects_group_content.lightingeffects_content[i].status.Equals(1));
+                        string colorTag = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].color.ToString();
+                        int effectsValue = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].effects;
+                        int speedValue = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].speed;
+                        int typeValue = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].type;
+                        string textName = "Checkbox_text" + TabitemName[i];
+                        object obj2 = FindName(textName);
+                        Label CheckBoxText = obj2 as Label;
+                        if (checkBox.IsChecked.Value)
                         {
-                            string radioName = "Lighting" + TabitemName[i] + "_Checkbox";
-                            object obj = FindName(radioName);
-                            CheckBox checkBox = obj as CheckBox;
-                            checkBox.IsChecked = new bool?(LightingProfile.lightingeffects_group_content.lightingeffects_content[i].status.Equals(1));
-                            string colorTag = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].color.ToString();
-                            int effectsValue = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].effects;
-                            int speedValue = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].speed;
-                            int typeValue = LightingProfile.lightingeffects_group_content.lightingeffects_content[i].type;
-                            string textName = "Checkbox_text" + TabitemName[i];
-                            object obj2 = FindName(textName);
-                            Label CheckBoxText = obj2 as Label;
-                            if (checkBox.IsChecked.Value)
+                            CheckBoxText.Content = Startup.langRd["MUI_On"].ToString();
+                        }
+                        else
+                        {
+                            CheckBoxText.Content = Startup.langRd["MUI_Off"].ToString();
+                        }
+                        if (checkBox.IsChecked.Value)
+                        {
+                            try
                             {
-                                CheckBoxText.Content = Startup.langRd["MUI_On"].ToString();
-                            }
-                            else
-                            {
-                                CheckBoxText.Content = Startup.langRd["MUI_Off"].ToString();
-                            }
-                            if (checkBox.IsChecked.Value)
-                            {
-                                try
+                                if (typeValue == 1)
                                 {
-                                    if (typeValue == 1)
-                                    {
-                                        object obj3 = FindName("lighting_basic_RadioButton9" + TabitemName[i]);
-                                        RadioButton rainbow = obj3 as RadioButton;
-                                        rainbow.IsChecked = new bool?(true);
-                                    }
-                                    else
-                                        CheckDuplicate(colorTag, TabitemName[i]);
+                                    object obj3 = FindName("lighting_basic_RadioButton9" + TabitemName[i]);
+                                    RadioButton rainbow = obj3 as RadioButton;
+                                    rainbow.IsChecked = new bool?(true);
                                 }
-                                catch (Exception)
-                                {
+                                else if (CheckDuplicate(colorTag, TabitemName[i]) == null)
+                                    LightingEffect_ChangeColor(i, CommonFunction.ColorFromString(colorTag));
+                            }
+                            catch (Exception)
+                            {
 
-                                }
-                                is_EffectsSelected = true;
-                                LightingEffect_ChangeStatus(i, isOn: true, effectsValue, speedValue);
                             }
-                            else
-                            {
-                                LightingEffect_ChangeStatus(i, isOn: false, effectsValue, speedValue);
-                                object obj4 = FindName("LightingColor_Grid" + TabitemName[i]);
-                                Grid lightingColor_Grid = obj4 as Grid;
-                                object obj5 = FindName("LightingColor_mask" + TabitemName[i]);
-                                Rectangle lightingColorMask = obj5 as Rectangle;
-                                lightingColor_Grid.Opacity = 0.4;
-                                lightingColorMask.IsEnabled = true;
-                                lightingColorMask.Visibility = System.Windows.Visibility.Visible;
-                            }
+                            is_EffectsSelected = true;
+                            LightingEffect_ChangeStatus(i, isOn: true, effectsValue, speedValue);
+                        }
+                        else
+                        {
+                            LightingEffect_ChangeStatus(i, isOn: false, effectsValue, speedValue);
+                            object obj4 = FindName("LightingColor_Grid" + TabitemName[i]);
+                            Grid lightingColor_Grid = obj4 as Grid;
+                            object obj5 = FindName("LightingColor_mask" + TabitemName[i]);
+                            Rectangle lightingColorMask = obj5 as Rectangle;
+                            lightingColor_Grid.Opacity = 0.4;
+                            lightingColorMask.IsEnabled = true;
+                            lightingColorMask.Visibility = System.Windows.Visibility.Visible;
                         }
                     }
-                    catch
-                    {
-                        Log.LogWrite(_log, LogType.FILE, MethodBase.GetCurrentMethod().Name, "load_lighting_profile fail");
-                    }
                 }
-                if (initial_profile_combobox)
+                catch
                 {
-                    initial_lighting_profile_combobox();
+                    Log.LogWrite(_log, LogType.FILE, MethodBase.GetCurrentMethod().Name, "load_lighting_profile fail");
                 }
+            }
+            if (initial_profile_combobox)
+            {
+                initial_lighting_profile_combobox();
             }
         }
 
@@ -790,6 +790,8 @@ namespace PredatorSense
         {
             ComboBox comboBox = sender as ComboBox;
             ComboBoxItem comboBox_item = (ComboBoxItem)comboBox.SelectedItem;
+            if (comboBox_item == null)
+                return;
             int lightingindex = Convert.ToInt32(comboBox.Tag.ToString());
             int effects_type = Convert.ToInt32(comboBox_item.Tag.ToString());
             try
@@ -809,7 +811,8 @@ namespace PredatorSense
                 }
 
                 is_EffectsSelected = true;
-                LightingEffect_ChangeStatus(lightingindex, isOn: true, typeValue, speedValue);
+                CheckBox zone_checkBox = FindName("Lighting" + TabitemName[lightingindex] + "_Checkbox") as CheckBox;
+                LightingEffect_ChangeStatus(lightingindex, isOn: zone_checkBox.IsChecked.Value, typeValue, speedValue);
                 LightingProfileXML.SetLightingProfile_Lighting_effects(this.current_lighting_profile, lightingindex, typeValue);
                 LightingProfileXML.SetLightingProfile_Lighting_speed(this.current_lighting_profile, lightingindex, typeValue, speedValue);
             }
@@ -1209,7 +1212,7 @@ namespace PredatorSense
             catch (Exception)
             {
             }
-            return false;
+            return true;
         }
 
         // Action after user change the profile
