@@ -544,32 +544,49 @@ namespace PredatorSense
                 // and colours and sends it again.
                 if (ex.ToString().Contains("The pipe has been ended"))
                 {
-                    while (true)
+                    try
                     {
-                        //close ite_OC_service.exe
-                        NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", sPipeName, PipeDirection.InOut);
-                        pipeClient.Connect();
-                        IPCMethods.SendCommandByNamedPipe(pipeClient, IPCMethods.IPCCMD_TYPE.CMD_CLOSE);
-                        pipeClient.WaitForPipeDrain();
-                        pipeClient.Close();
-
-                        Debug.Print("22222222");
                         ServiceController sc = new ServiceController(ite_oc_service_name);
-
-                        if (sc.Status != ServiceControllerStatus.Stopped)
+                        if (sc.Status == ServiceControllerStatus.Running)
                         {
-                        
-                            Thread.Sleep(200);
-                            
-                        }else
-                        {
-                            sc.Close();
-                            break;
+                            //close ite_OC_service.exe
+                            NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", sPipeName, PipeDirection.InOut);
+                            try
+                            {
+                                pipeClient.Connect();
+                                IPCMethods.SendCommandByNamedPipe(pipeClient, IPCMethods.IPCCMD_TYPE.CMD_CLOSE);
+                                pipeClient.WaitForPipeDrain();
+                            }
+                            finally
+                            {
+                                pipeClient.Close();
+                            }
                         }
-                    }
+                        sc.Close();
 
-                    g_kbbl_data_intput = intput;
-                    setKBBL();
+                        while (true)
+                        {
+                            Debug.Print("22222222");
+                            sc = new ServiceController(ite_oc_service_name);
+
+                            if (sc.Status != ServiceControllerStatus.Stopped)
+                            {
+                                sc.Close();
+                                Thread.Sleep(200);
+                                
+                            }else
+                            {
+                                sc.Close();
+                                break;
+                            }
+                        }
+
+                        g_kbbl_data_intput = intput;
+                        setKBBL();
+                    }
+                    catch (Exception)
+                    {
+                    }
 
                 }
             }
@@ -1203,9 +1220,11 @@ namespace PredatorSense
             {
                 int result = 0;
                 RegistryKey zhuji = null;
-                zhuji = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                zhuji = zhuji.OpenSubKey(path);
-                result = Convert.ToInt32(zhuji.GetValue(key));
+                using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                using (zhuji = baseKey.OpenSubKey(path))
+                {
+                    result = Convert.ToInt32(zhuji.GetValue(key));
+                }
 
                 return result;
             }
@@ -1224,9 +1243,10 @@ namespace PredatorSense
         /// </summary>
         private void GetTemperatureAndFanSpeed()
         {
+            NamedPipeClientStream pipeClient = null;
             try
             {
-                NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                pipeClient = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
                 pipeClient.Connect();
                 IPCMethods.SendCommandByNamedPipe(pipeClient, 15);
                 pipeClient.WaitForPipeDrain();
@@ -1277,6 +1297,13 @@ namespace PredatorSense
             catch (Exception)
             {
             }
+            finally
+            {
+                if (pipeClient != null)
+                {
+                    pipeClient.Close();
+                }
+            }
         }
         /// <summary>
         /// Queries only while the service named by ite_oc_service_name reports Running, but the
@@ -1286,13 +1313,15 @@ namespace PredatorSense
         /// </summary>
         private void GetCPUFrequency()
         {
+            ServiceController sc = null;
+            NamedPipeClientStream pipeClient = null;
             try
             {
-                ServiceController sc = new ServiceController(ite_oc_service_name);
+                sc = new ServiceController(ite_oc_service_name);
 
                 if (sc.Status == ServiceControllerStatus.Running)
                 {
-                    NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                    pipeClient = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
                     pipeClient.Connect();
                     IPCMethods.SendCommandByNamedPipe(pipeClient, 13, new object[] { (UInt32)2 });
                     pipeClient.WaitForPipeDrain();
@@ -1316,6 +1345,17 @@ namespace PredatorSense
             catch (Exception)
             {
 
+            }
+            finally
+            {
+                if (pipeClient != null)
+                {
+                    pipeClient.Close();
+                }
+                if (sc != null)
+                {
+                    sc.Close();
+                }
             }
 
         }
