@@ -256,7 +256,13 @@ namespace PredatorSense
                     {
                         // Zips the whole current profile folder, including subfolders, with the
                         // fixed password.
-                        ZipDir((string)Application.Current.Properties["currentProfilePath"], dialog.FileName, "ZIP_PASSWORD_PLACEHOLDER", true);
+                        if (!ZipDir((string)Application.Current.Properties["currentProfilePath"], dialog.FileName, "ZIP_PASSWORD_PLACEHOLDER", true))
+                        {
+                            bg_mask_Rectangle.Visibility = Visibility.Visible;
+                            Failed_Attention attention = new Failed_Attention(1) { Owner = this };
+                            attention.ShowDialog();
+                            bg_mask_Rectangle.Visibility = Visibility.Hidden;
+                        }
                     }
                 }
 
