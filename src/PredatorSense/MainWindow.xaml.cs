@@ -969,8 +969,21 @@ namespace PredatorSense
                     newPath = System.IO.Path.Combine(mainDir, newName);
                     if (!Directory.Exists(newPath))
                     {
-                        DirectoryCopy((string)(Application.Current.Properties["currentProfilePath"]),
-                                       newPath, true);
+                        // If copying fails partway, the partly copied folder is removed and no
+                        // list entry is created.
+                        try
+                        {
+                            DirectoryCopy((string)(Application.Current.Properties["currentProfilePath"]),
+                                           newPath, true);
+                        }
+                        catch (Exception)
+                        {
+                            if (Directory.Exists(newPath))
+                            {
+                                Directory.Delete(newPath, true);
+                            }
+                            throw;
+                        }
 
                         ListBoxItem copyItem = new ListBoxItem();
                         copyItem.Content = newName;
@@ -1005,9 +1018,8 @@ namespace PredatorSense
         }
 
         /// <summary>
-        /// Copies files first, then recurses into subfolders when copySubDirs is true. Each
-        /// recursive call has its own catch, so a failure in one subfolder does not stop its
-        /// siblings.
+        /// Copies files first, then recurses into subfolders when copySubDirs is true. Any
+        /// failure is passed on to the caller, so the whole copy stops at the first error.
         /// </summary>
         private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
         {
@@ -1053,7 +1065,7 @@ namespace PredatorSense
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }
