@@ -1042,6 +1042,28 @@ namespace PredatorSense
             Thread.Sleep(30); //For CPU Usage
             cpu_loading_data = (int)cpuCounter.NextValue();
 
+            int cpu_frequency_data = -1;
+            try
+            {
+                cpu_frequency_data = IntelSDKClass.IntelGetCPUMonitorValue(CommonFunction.IntelMonitorType.kIMT_Frequency).GetAwaiter().GetResult();
+            }
+            catch
+            {
+                Log.LogWrite(_log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "get_cpu_frequency_data fail");
+            }
+
+            int ram_frequency_data = -1;
+            bool ram_frequency_ret = false;
+            try
+            {
+                ram_frequency_data = (int)WMIFunction.GetRAMFrequency().GetAwaiter().GetResult();
+                ram_frequency_ret = true;
+            }
+            catch
+            {
+                Log.LogWrite(_log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "get_Ram_Frequency_data fail");
+            }
+
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
                 //--
@@ -1091,7 +1113,7 @@ namespace PredatorSense
                 int Cpu_frequency;
                 try
                 {
-                    Cpu_frequency = IntelSDKClass.IntelGetCPUMonitorValue(CommonFunction.IntelMonitorType.kIMT_Frequency).GetAwaiter().GetResult();
+                    Cpu_frequency = cpu_frequency_data;
                     if (Cpu_frequency != -1)
                     {
                         Monitoring_Page.pushdata_CPU_frequency(Cpu_frequency);
@@ -1127,8 +1149,11 @@ namespace PredatorSense
                 int RAM_frequency;
                 try
                 {
-                    RAM_frequency = (int)WMIFunction.GetRAMFrequency().GetAwaiter().GetResult();
-                    Monitoring_Page.pushdata_RAM_frenquency(RAM_frequency);
+                    RAM_frequency = ram_frequency_data;
+                    if (ram_frequency_ret)
+                    {
+                        Monitoring_Page.pushdata_RAM_frenquency(RAM_frequency);
+                    }
                 }
                 catch
                 {
@@ -1180,6 +1205,21 @@ namespace PredatorSense
                 gpu_state[i] = true;
             }
 
+            for (int i = 0; i < get_current_gpu_state; i++)
+            {
+                try
+                {
+                    gpu_temperature_pool[i] = GPULibraryClass.GetGPUTemperature(i).GetAwaiter().GetResult();
+                    gpu_loading_pool[i] = GPULibraryClass.GetGPUUsageLoading(i).GetAwaiter().GetResult();
+                    gpu_fan_speed_pool[i] = GPULibraryClass.GetGPUFanSpeed(i).GetAwaiter().GetResult();
+                    gpu_frequency_pool[i] = GPULibraryClass.GetGPUCoreFrequency(i).GetAwaiter().GetResult();
+                }
+                catch
+                {
+                    Log.LogWrite(_log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "get_gpu_data fail , i = " + i.ToString());
+                }
+            }
+
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
             {
                 if (gpu_enable_flag)
@@ -1191,11 +1231,6 @@ namespace PredatorSense
                             if (gpu_state[i] == true)
                             {
                                 run_home_animate = false;
-
-                                gpu_temperature_pool[i] = GPULibraryClass.GetGPUTemperature(i).GetAwaiter().GetResult();
-                                gpu_loading_pool[i] = GPULibraryClass.GetGPUUsageLoading(i).GetAwaiter().GetResult();
-                                gpu_fan_speed_pool[i] = GPULibraryClass.GetGPUFanSpeed(i).GetAwaiter().GetResult();
-                                gpu_frequency_pool[i] = GPULibraryClass.GetGPUCoreFrequency(i).GetAwaiter().GetResult();
 
                                 if (i == 0)
                                 {
