@@ -991,6 +991,14 @@ namespace PredatorSense
 			}
 			Thread.Sleep(30);
 			cpu_loading_data = (int)cpuCounter.NextValue();
+			int? cpu_frequency_data = null;
+			int? ram_frequency_data = null;
+			try {
+				cpu_frequency_data = IntelSDKClass.IntelGetCPUMonitorValue(CommonFunction.IntelMonitorType.kIMT_Frequency).GetAwaiter().GetResult();
+			} catch (Exception) { }
+			try {
+				ram_frequency_data = (int)WMIFunction.GetRAMFrequency().GetAwaiter().GetResult();
+			} catch (Exception) { }
 			base.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)delegate {
 				try {
 					if (cpu_system_ret_pool[0]) {
@@ -1024,7 +1032,7 @@ namespace PredatorSense
 				}
 				int num;
 				try {
-					num = IntelSDKClass.IntelGetCPUMonitorValue(CommonFunction.IntelMonitorType.kIMT_Frequency).GetAwaiter().GetResult();
+					num = cpu_frequency_data.Value;
 					if (num != -1) {
 						Monitoring_Page.pushdata_CPU_frequency(num);
 						Overclock_Page.PushData_CPU(new float[2] {
@@ -1052,7 +1060,7 @@ namespace PredatorSense
 				}
 				int num4;
 				try {
-					num4 = (int)WMIFunction.GetRAMFrequency().GetAwaiter().GetResult();
+					num4 = ram_frequency_data.Value;
 					Monitoring_Page.pushdata_RAM_frenquency(num4);
 				} catch {
 					Log.LogWrite(_log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "get_Ram_Frequency_data fail");
@@ -1088,6 +1096,14 @@ namespace PredatorSense
 			}
 			for (i = 0; i < get_current_gpu_state; i++) {
 				gpu_state[i] = true;
+				try {
+					gpu_temperature_pool[i] = GPULibraryClass.GetGPUTemperature(i).GetAwaiter().GetResult();
+					gpu_loading_pool[i] = GPULibraryClass.GetGPUUsageLoading(i).GetAwaiter().GetResult();
+					gpu_fan_speed_pool[i] = GPULibraryClass.GetGPUFanSpeed(i).GetAwaiter().GetResult();
+					gpu_frequency_pool[i] = GPULibraryClass.GetGPUCoreFrequency(i).GetAwaiter().GetResult();
+				} catch {
+					Log.LogWrite(_log, LogType.FileOnly, MethodBase.GetCurrentMethod().Name, "get_gpu_data fail , i = " + i.ToString());
+				}
 			}
 			base.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action) delegate
 			{
@@ -1101,10 +1117,6 @@ namespace PredatorSense
 							if (gpu_state[j])
 							{
 								run_home_animate = false;
-								gpu_temperature_pool[j] = GPULibraryClass.GetGPUTemperature(j).GetAwaiter().GetResult();
-								gpu_loading_pool[j] = GPULibraryClass.GetGPUUsageLoading(j).GetAwaiter().GetResult();
-								gpu_fan_speed_pool[j] = GPULibraryClass.GetGPUFanSpeed(j).GetAwaiter().GetResult();
-								gpu_frequency_pool[j] = GPULibraryClass.GetGPUCoreFrequency(j).GetAwaiter().GetResult();
 								if (j == 0)
 								{
 									if (gpu_temperature_pool[j] != -1 && gpu_loading_pool[j] != -1)
