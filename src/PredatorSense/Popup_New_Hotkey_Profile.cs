@@ -35,6 +35,9 @@ namespace PredatorSense
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [DllImport("user32.dll")]
+        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
+
         /// <summary>
         /// Queries the screen device context (GetDC with a null window) every time it is read, so
         /// the value follows the current system DPI, where 96 means 100% scaling.
@@ -43,7 +46,9 @@ namespace PredatorSense
         {
             get
             {
-                return (GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX));
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try { return (GetDeviceCaps(hdc, LOGPIXELSX)); }
+                finally { ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
 
@@ -54,7 +59,9 @@ namespace PredatorSense
         {
             get
             {
-                return (GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSY));
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try { return (GetDeviceCaps(hdc, LOGPIXELSY)); }
+                finally { ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
         /// <summary>
