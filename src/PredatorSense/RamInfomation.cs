@@ -21,7 +21,7 @@ namespace PredatorSense
 
         public static double getusageMemory()
         {
-         return (totalRam) - Convert.ToInt32(ramCounter.NextValue() / 1024);
+         return (totalRam) - (ramCounter.NextValue() / 1024.0);
         }
 
         public static void InitializeRAMCounter()
@@ -30,11 +30,12 @@ namespace PredatorSense
 
             try
             {
-                ManagementObjectSearcher Ram = new ManagementObjectSearcher("root\\CIMV2",
-                           "SELECT * FROM Win32_ComputerSystem");
-               
+                using (ManagementObjectSearcher Ram = new ManagementObjectSearcher("root\\CIMV2",
+                           "SELECT * FROM Win32_ComputerSystem"))
+                using (ManagementObjectCollection results = Ram.Get())
+                {
 
-                foreach (ManagementObject queryObj in Ram.Get())
+                foreach (ManagementObject queryObj in results)
                 {
                     Console.WriteLine("-----------------------------------");
                     Console.WriteLine("Win32_ComputerSystem instance");
@@ -48,6 +49,7 @@ namespace PredatorSense
                         totalRam = final;
                     }
                  }
+                }
             }
             catch (ManagementException)
             {
