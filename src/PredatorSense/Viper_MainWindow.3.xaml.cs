@@ -91,6 +91,8 @@ namespace PredatorSense
                         // The old name must be read before Content is overwritten, because the
                         // path rewrite below replaces oldName.
                         string oldName = item.Content.ToString();
+                        object oldTag = item.Tag;
+                        object oldSelectTag = selectBox.Tag;
                         item.Content = obj.Text;
                         // item.Tag holds the profile's full folder path, and selectBox.Tag is
                         // rebuilt in the same "\MacroKeyPool\" form that loadMarco uses.
@@ -102,9 +104,16 @@ namespace PredatorSense
 
                         // This must run before Main.xml is loaded, because it moves the folder and
                         // then points "currentProfilePath" at item.Tag, which equals mainDir +
-                        // Content here. If the move fails, the property keeps the old path and the
-                        // load below reads the unmoved folder.
+                        // Content here. If the move fails, the property keeps the old path, so the
+                        // item is restored and the rename stops.
                         reWriteProfileName(item, (mainDir + item.Content));
+                        if (!Directory.Exists((string)item.Tag))
+                        {
+                            item.Content = oldName;
+                            item.Tag = oldTag;
+                            selectBox.Tag = oldSelectTag;
+                            return;
+                        }
 
                         XmlDocument xmldoc = new XmlDocument();
                         xmldoc.Load((string)Application.Current.Properties["currentProfilePath"] + @"\Main.xml");
@@ -128,11 +137,11 @@ namespace PredatorSense
                             {
                                 XmlAttribute xa = value.GetAttributeNode("path");
                                 string tempPath = xa.Value;
-                                // String.Replace changes every occurrence, not only the folder
-                                // part. For example, with oldName "Game" and new name "New", the
-                                // path "C:\P\Game\MacroKeyPool\Game2" becomes
-                                // "C:\P\New\MacroKeyPool\New2".
-                                tempPath = tempPath.Replace(oldName, obj.Text);
+                                // Only the profile folder part in front of "\MacroKeyPool\" is
+                                // replaced. For example, with oldName "Game" and new name "New",
+                                // the path "C:\P\Game\MacroKeyPool\Game2" becomes
+                                // "C:\P\New\MacroKeyPool\Game2".
+                                tempPath = tempPath.Replace(@"\" + oldName + @"\MacroKeyPool\", @"\" + obj.Text + @"\MacroKeyPool\");
                                 value.SetAttribute("path", tempPath);
                             }
                         }
@@ -275,7 +284,7 @@ namespace PredatorSense
         {
             try
             {
-                TextBox testBox = new TextBox();
+                TextBox testBox = (TextBox)sender;
                 testBox.SelectAll();
             }
             catch (Exception err)
@@ -923,9 +932,10 @@ namespace PredatorSense
                     }
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
-                        // In radioState 2 this handler stores delayTime.Text as typed, without the
-                        // UInt32 conversion that the append handlers apply.
-                        list.setState("delay", delayTime.Text, delayTime.Text);
+                        // In radioState 2 this handler applies the same UInt32 conversion as the
+                        // append handlers.
+                        string tempS = Convert.ToUInt32(delayTime.Text).ToString();
+                        list.setState("delay", tempS, tempS);
                         list.setDeleteBTag(list);
                         list.ExecuteMethod += ParentWPF_method;
                         listBoxView.Items.Insert(insertCount, list);
@@ -1033,7 +1043,8 @@ namespace PredatorSense
                     }
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
-                        list.setState("delay", delayTime.Text, delayTime.Text);
+                        string tempS = Convert.ToUInt32(delayTime.Text).ToString();
+                        list.setState("delay", tempS, tempS);
                         list.setDeleteBTag(list);
                         list.ExecuteMethod += ParentWPF_method;
                         listBoxView.Items.Insert(insertCount, list);
