@@ -448,6 +448,7 @@ namespace PredatorSense
                 // Keyboard.FocusedElement must be the text part of the editable selectBox. If
                 // another element has focus, the cast throws and the key press is ignored.
                 comboBoxText = (System.Windows.Controls.TextBox)Keyboard.FocusedElement;
+                comboBoxText.LostKeyboardFocus -= new KeyboardFocusChangedEventHandler(edited_LostKeyboardFocus);
                 comboBoxText.LostKeyboardFocus += new KeyboardFocusChangedEventHandler(edited_LostKeyboardFocus);
                 // Return commits the edit to the item at comboBoxSelectIndex, which
                 // reMacroName_Click stores, not to SelectedIndex, since typing into an editable
@@ -490,6 +491,7 @@ namespace PredatorSense
                 if (textBox != null)
                 {
                     Keyboard.Focus(textBox);
+                    textBox.LostKeyboardFocus -= new KeyboardFocusChangedEventHandler(selectBoxText_LostFocus);
                     textBox.LostKeyboardFocus += new KeyboardFocusChangedEventHandler(selectBoxText_LostFocus); ;
                 }
             }
