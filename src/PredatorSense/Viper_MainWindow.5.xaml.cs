@@ -621,7 +621,7 @@ namespace PredatorSense
         /// </summary>
         private void GetTemperatureAndFanSpeed()
         {
-            NamedPipeClientStream pipeClient;
+            NamedPipeClientStream pipeClient = null;
             try
             {
                 {
@@ -679,6 +679,11 @@ namespace PredatorSense
             catch (Exception ex)
             {
             }
+            finally
+            {
+                if (pipeClient != null)
+                    pipeClient.Close();
+            }
         }
 
         /// <summary>
@@ -687,15 +692,17 @@ namespace PredatorSense
         /// </summary>
         private void GetCPUFrequency()
         {
+            ServiceController service = null;
+            NamedPipeClientStream pipeClient = null;
             try
             {
-                ServiceController service = new ServiceController(ite_oc_service_name);
+                service = new ServiceController(ite_oc_service_name);
 
                 // Checking the service first avoids the wait in Connect() when nothing is serving
                 // the pipe.
                 if (service.Status == ServiceControllerStatus.Running)
                 {
-                    NamedPipeClientStream pipeClient = new NamedPipeClientStream(
+                    pipeClient = new NamedPipeClientStream(
                             ".", "predatorsense_service_namedpipe", PipeDirection.InOut);
                     pipeClient.Connect();
                     TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pipeClient, (int)TsDotNetLib.Constants.APSGCmd_Req.GetCPUFrequency, 0x2u);
@@ -722,6 +729,13 @@ namespace PredatorSense
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                if (pipeClient != null)
+                    pipeClient.Close();
+                if (service != null)
+                    service.Close();
             }
         }
 
