@@ -43,6 +43,7 @@ namespace PredatorSense
             {
                 var hdc = GetDC(IntPtr.Zero);
                 var dpi = GetDeviceCaps(hdc, LOGPIXELSX);
+                ReleaseDC(IntPtr.Zero, hdc);
                 return dpi;
             }
         }
@@ -56,7 +57,9 @@ namespace PredatorSense
             get
             {
                 var hdc = GetDC(IntPtr.Zero);
-                return GetDeviceCaps(hdc, LOGPIXELSY);
+                var dpi = GetDeviceCaps(hdc, LOGPIXELSY);
+                ReleaseDC(IntPtr.Zero, hdc);
+                return dpi;
             }
         }
         #endregion
