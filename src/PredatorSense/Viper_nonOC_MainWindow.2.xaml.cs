@@ -809,6 +809,7 @@ namespace PredatorSense
             try
             {
                 comboBoxText = (TextBox)Keyboard.FocusedElement;
+                comboBoxText.LostKeyboardFocus -= this.edited_LostKeyboardFocus;
                 comboBoxText.LostKeyboardFocus += this.edited_LostKeyboardFocus;
                 if (e.Key == Key.Return)
                 {
@@ -843,6 +844,7 @@ namespace PredatorSense
                 if (tt != null)
                 {
                     Keyboard.Focus(tt);
+                    tt.LostKeyboardFocus -= this.selectBoxText_LostFocus;
                     tt.LostKeyboardFocus += this.selectBoxText_LostFocus;
                 }
             }
