@@ -262,9 +262,10 @@ namespace PredatorSense
         /// </summary>
         private void GetGPUInfo(GPU_Info_Type flag)
         {
+            NamedPipeClientStream pipe = null;
             try
             {
-                var pipe = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                pipe = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
                 pipe.Connect();
 
                 #region FanSpeed
@@ -339,6 +340,11 @@ namespace PredatorSense
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                if (pipe != null)
+                    pipe.Close();
             }
         }
 
