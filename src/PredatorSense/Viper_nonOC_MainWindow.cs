@@ -512,6 +512,7 @@ namespace PredatorSense
                     // The old name is kept so that macro paths inside Main.xml can be rewritten
                     // below.
                     String exProfileName = parentListbox.Content.ToString();
+                    Object exProfilePath = parentListbox.Tag;
 
                     // Content, Tag and selectBox.Tag take the new name before the folder is moved,
                     // and reWriteProfileName then sets currentProfilePath to this new Tag.
@@ -527,6 +528,14 @@ namespace PredatorSense
                     // Must run before Main.xml is loaded, because it sets currentProfilePath to
                     // the moved folder.
                     reWriteProfileName(parentListbox, mainDir + parentListbox.Content);
+                    if (!Directory.Exists((String)parentListbox.Tag))
+                    {
+                        // The folder could not be moved, so the item keeps its old name and path.
+                        parentListbox.Content = exProfileName;
+                        parentListbox.Tag = exProfilePath;
+                        selectBox.Tag = exProfilePath + @"\MacroKeyPool\";
+                        return;
+                    }
                     XmlDocument xDoc = new XmlDocument();
                     xDoc.Load(Application.Current.Properties["currentProfilePath"] + @"\Main.xml");
 
@@ -540,14 +549,14 @@ namespace PredatorSense
                     {
                         xe = (XmlElement)xNode;
                         // Only KEY entries whose type equals the localised macro tab label have
-                        // their path rewritten, with every occurrence of the old profile name
-                        // replaced. Example: renaming Game to Work turns ...\Game\MacroKeyPool\m1
+                        // their path rewritten, with the old profile folder segment before
+                        // MacroKeyPool replaced. Example: renaming Game to Work turns ...\Game\MacroKeyPool\m1
                         // into ...\Work\MacroKeyPool\m1.
                         if (xe.GetAttribute("type").Equals(Startup.langRd["KUI_TAB_MACRO"].ToString()))
                         {
                             XmlAttribute path_attr = xe.GetAttributeNode("path");
                             String path_value = path_attr.Value;
-                            path_value = path_value.Replace(exProfileName, tb.Text);
+                            path_value = path_value.Replace(@"\" + exProfileName + @"\MacroKeyPool\", @"\" + tb.Text + @"\MacroKeyPool\");
                             xe.SetAttribute("path", path_value);
                         }
                     }
