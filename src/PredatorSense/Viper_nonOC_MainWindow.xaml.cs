@@ -28,6 +28,7 @@ using PredatorSense.ControllerMethods;
 using TsDotNetLib;
 using ICSharpCode.SharpZipLib.Zip;
 using System.ServiceProcess;
+using System.Runtime.InteropServices;
 using static PredatorSense.CommonFunction;
 using static PredatorSense.Win32API;
 
@@ -98,7 +99,14 @@ namespace PredatorSense
                 // whole desktop, obtained by passing a zero window handle. At 100% Windows scaling
                 // this is 96, and at 150% it is 144.
                 var desktop = GetDC(IntPtr.Zero);
-                return GetDeviceCaps(desktop, LOGPIXELSX);
+                try
+                {
+                    return GetDeviceCaps(desktop, LOGPIXELSX);
+                }
+                finally
+                {
+                    ReleaseDesktopDC(IntPtr.Zero, desktop);
+                }
             }
         }
 
@@ -108,9 +116,19 @@ namespace PredatorSense
             {
                 // Same reading as GetDpiX, but for the vertical direction through LOGPIXELSY.
                 var desktop = GetDC(IntPtr.Zero);
-                return GetDeviceCaps(desktop, LOGPIXELSY);
+                try
+                {
+                    return GetDeviceCaps(desktop, LOGPIXELSY);
+                }
+                finally
+                {
+                    ReleaseDesktopDC(IntPtr.Zero, desktop);
+                }
             }
         }
+
+        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+        private static extern int ReleaseDesktopDC(IntPtr hWnd, IntPtr hDC);
 
         #endregion Native
 
@@ -241,7 +259,7 @@ namespace PredatorSense
         /// after the profile and three groups, red, purple and orange, named Group_contennt_name
         /// plus 1, 2 and 3, each with five KEY elements. It also holds a light element with four
         /// switches set to "1" and a LightColor element with four starting colours. Errors are
-        /// swallowed.
+        /// passed on to the caller.
         /// </summary>
         private void newMainXML(string path, string filename)
         {
@@ -331,6 +349,7 @@ namespace PredatorSense
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
