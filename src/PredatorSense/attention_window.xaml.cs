@@ -128,6 +128,8 @@ namespace PredatorSense
 
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetDC")]  internal static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")] private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         const int LOGPIXELSX = 88;
 
         /// <summary>
@@ -136,7 +138,12 @@ namespace PredatorSense
         /// </summary>
         internal static double GetDpiX
         {
-            get { return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX); }
+            get
+            {
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try { return GetDeviceCaps(hdc, LOGPIXELSX); }
+                finally { ReleaseDC(IntPtr.Zero, hdc); }
+            }
         }
 
         /// <summary>
