@@ -234,11 +234,24 @@ namespace PredatorSense
 
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetDC")]  internal static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")] private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
+
         const int LOGPIXELSX = 88;
 
         internal static double GetDpiX
         {
-            get { return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX); }
+            get
+            {
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try
+                {
+                    return GetDeviceCaps(hdc, LOGPIXELSX);
+                }
+                finally
+                {
+                    ReleaseDC(IntPtr.Zero, hdc);
+                }
+            }
         }
         #endregion
 
