@@ -93,6 +93,22 @@ namespace PredatorSense
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetDC")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
+
+        private static double ReadScreenCaps(int index)
+        {
+            IntPtr hdc = GetDC(IntPtr.Zero);
+            try
+            {
+                return GetDeviceCaps(hdc, index);
+            }
+            finally
+            {
+                ReleaseDC(IntPtr.Zero, hdc);
+            }
+        }
+
         const int LOGPIXELSX = 88;
         const int LOGPIXELSY = 90;
 
@@ -102,11 +118,11 @@ namespace PredatorSense
         /// </summary>
         internal static double GetDpiX
         {
-            get { return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX); }
+            get { return ReadScreenCaps(LOGPIXELSX); }
         }
         internal static double GetDpiY
         {
-            get { return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSY); }
+            get { return ReadScreenCaps(LOGPIXELSY); }
         }
         /// <summary>
         /// Both the close button and the unnamed OK button use this handler, so either one ends the
