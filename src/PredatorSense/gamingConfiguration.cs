@@ -42,6 +42,9 @@ namespace PredatorSense
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         /// <summary>
         /// Returns the logical pixels per inch of the whole-screen device context, obtained from
         /// GetDC with a null handle; the constructor buckets this value to choose the image and
@@ -53,6 +56,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 int dpiX = GetDeviceCaps(hdc, LOGPIXELSX);
+                ReleaseDC(IntPtr.Zero, hdc);
                 return dpiX;
             }
         }
@@ -480,10 +484,12 @@ namespace PredatorSense
                 else if(mode == MediaDisplayModeType.AlbumMode) startInfo.Arguments = "-album";
                 else if (mode == MediaDisplayModeType.GameMode) startInfo.Arguments = "-game";
 
-                var proc = new System.Diagnostics.Process() { StartInfo = startInfo };
-                proc.Start();
-                proc.WaitForExit();
-                var exitcode = proc.ExitCode;
+                using (var proc = new System.Diagnostics.Process() { StartInfo = startInfo })
+                {
+                    proc.Start();
+                    proc.WaitForExit();
+                    var exitcode = proc.ExitCode;
+                }
 
                 Post_Agent_Show_OSD(Convert.ToInt32(PostOSDType.OSD_Media), Convert.ToInt32(mode));
             }
@@ -628,16 +634,22 @@ namespace PredatorSense
         {
             if (do_show_osd)   // do only all params has complete.
             {
-                NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + this.session_id, PipeDirection.InOut);
-                cline_stream.Connect();
-                var t1 = Task.Run(() =>
+                try
                 {
-                    IPCMethods.SendCommandByNamedPipe(cline_stream, 6, new object[] { type, state });
-                    cline_stream.WaitForPipeDrain();
-                    return 0;
-                });
-                await t1;
-                cline_stream.Close();
+                    NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + this.session_id, PipeDirection.InOut);
+                    cline_stream.Connect();
+                    var t1 = Task.Run(() =>
+                    {
+                        IPCMethods.SendCommandByNamedPipe(cline_stream, 6, new object[] { type, state });
+                        cline_stream.WaitForPipeDrain();
+                        return 0;
+                    });
+                    await t1;
+                    cline_stream.Close();
+                }
+                catch (Exception)
+                {
+                }
             }
             else
             {
