@@ -46,6 +46,8 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         /// <summary>
         /// Reads the screen device context on each access and returns the whole-number DPI widened
         /// to double.
@@ -56,6 +58,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 int dpi = GetDeviceCaps(hdc, LOGPIXELSX);
+                ReleaseDC(IntPtr.Zero, hdc);
                 return dpi;
             }
         }
@@ -65,6 +68,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 int dpi = GetDeviceCaps(hdc, LOGPIXELSY);
+                ReleaseDC(IntPtr.Zero, hdc);
                 return dpi;
             }
         }
@@ -203,14 +207,14 @@ namespace PredatorSense
         [DllImport("User32.dll")]
         private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, int wParam, int lParam);
         /// <summary>
-        /// GetWMI here is a blocking pipe round trip on the constructor's thread; its output is not
+        /// GetWMI here runs its pipe round trip on a background task; its output is not
         /// applied to any control.
         /// </summary>
         private void InitStatus()
         {
             UpdateImage(bg, "pop_bg.png");
             ulong bios_status = 0;
-            this.GetWMI(0, ref bios_status);
+            Task.Run(() => this.GetWMI(0, ref bios_status));
             UpdateImage(cbx_forceGPU, "btn_checkbox.png" );
             UpdateImage(cbx_fullFan, "btn_checkbox.png");
             UpdateImage(cbx_disSticky, "btn_checkbox.png");
@@ -301,8 +305,8 @@ namespace PredatorSense
         }
 
         /// <summary>
-        /// Connect runs on the calling thread before the task starts; only the send and the drain
-        /// wait run on the thread pool. The notice carries 1 when sticky keys are turned on.
+        /// Connect, the send and the drain wait all run on the thread pool. The notice carries 1
+        /// when sticky keys are turned on.
         /// </summary>
         async private void SetStickyKey(bool status)
         {
@@ -312,10 +316,10 @@ namespace PredatorSense
 
                 uri = "predatorsense_admin_agent_" + session_id;
                 NamedPipeClientStream client = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
-                client.Connect();
 
                 Task<int> handle = new Task<int>(() =>
                 {
+                    client.Connect();
                     IPCMethods.SendCommandByNamedPipe(client, 3, Convert.ToUInt32(status));
                     client.WaitForPipeDrain();
                     return 0;
@@ -361,21 +365,26 @@ namespace PredatorSense
             {
                 String uri = "predatorsense_service_namedpipe";
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
-
-                cline_stream.Connect();
-
-                Task<int> handle = new Task<int>(() =>
+                try
                 {
-                    IPCMethods.SendCommandByNamedPipe(cline_stream, 9, intput);
-                    cline_stream.WaitForPipeDrain();
-                    byte[] ret_byte = new byte[9];
-                    cline_stream.Read(ret_byte, 0, ret_byte.Length);
-                    return BitConverter.ToInt32(ret_byte, 5);
-                });
+                    cline_stream.Connect();
 
-                handle.Start();
-                await handle;
-                cline_stream.Close();
+                    Task<int> handle = new Task<int>(() =>
+                    {
+                        IPCMethods.SendCommandByNamedPipe(cline_stream, 9, intput);
+                        cline_stream.WaitForPipeDrain();
+                        byte[] ret_byte = new byte[9];
+                        cline_stream.Read(ret_byte, 0, ret_byte.Length);
+                        return BitConverter.ToInt32(ret_byte, 5);
+                    });
+
+                    handle.Start();
+                    await handle;
+                }
+                finally
+                {
+                    cline_stream.Close();
+                }
             }
             catch (Exception) { }
         }
@@ -501,11 +510,13 @@ namespace PredatorSense
                     startInfo.Arguments = "-game";
                 }
 
-                Process proc = new Process();
-                proc.StartInfo = startInfo;
-                proc.Start();
-                proc.WaitForExit();
-                int procExitCode = proc.ExitCode;
+                using (Process proc = new Process())
+                {
+                    proc.StartInfo = startInfo;
+                    proc.Start();
+                    proc.WaitForExit();
+                    int procExitCode = proc.ExitCode;
+                }
                 Post_Agent_Show_OSD((int)PostOSDType.OSD_Media, (int)mode);
             }
             catch (Exception) { }
@@ -653,21 +664,25 @@ namespace PredatorSense
         {
             if (do_show_osd == true)//只有全開才一起show
             {
-                String uri;
-
-                uri = "predatorsense_admin_agent_" + session_id;
-                NamedPipeClientStream client = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
-                client.Connect();
-
-                Task<int> handle = new Task<int>(() =>
+                try
                 {
-                    IPCMethods.SendCommandByNamedPipe(client, 6, type, state);
-                    client.WaitForPipeDrain();
-                    return 0;
-                });
-                handle.Start();
-                await handle;
-                client.Close();
+                    String uri;
+
+                    uri = "predatorsense_admin_agent_" + session_id;
+                    NamedPipeClientStream client = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
+
+                    Task<int> handle = new Task<int>(() =>
+                    {
+                        client.Connect();
+                        IPCMethods.SendCommandByNamedPipe(client, 6, type, state);
+                        client.WaitForPipeDrain();
+                        return 0;
+                    });
+                    handle.Start();
+                    await handle;
+                    client.Close();
+                }
+                catch (Exception) { }
             }
             else
             {
