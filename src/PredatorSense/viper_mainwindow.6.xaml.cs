@@ -498,9 +498,10 @@ namespace PredatorSense
         /// </summary>
         private void GetGPUInfo(GPU_Info_Type flag)
         {
+            NamedPipeClientStream pc = null;
             try
             {
-                NamedPipeClientStream pc = new NamedPipeClientStream(@".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+                pc = new NamedPipeClientStream(@".", "predatorsense_service_namedpipe", PipeDirection.InOut);
                 // Connect() without a timeout waits until the service's pipe is available,
                 // blocking the calling thread.
                 pc.Connect();
@@ -564,7 +565,8 @@ namespace PredatorSense
             }
             catch (Exception ex)
             {
-
+                if (pc != null)
+                    pc.Close();
             }
         }
 
@@ -645,31 +647,38 @@ namespace PredatorSense
 
         /// <summary>
         /// async void means the caller continues at once and is not told of failures. An exception
-        /// after the await surfaces on the UI dispatcher, not in the click handler's try block.
+        /// during the connection or send is caught here and the pipe is closed.
         /// </summary>
         private async void set_gpu_oc_state(OC_LEVEL level)
         {
             NamedPipeClientStream pc = new NamedPipeClientStream(@".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-            // Only the blocking Connect runs on the thread pool. The send and Close resume on the
-            // UI thread after the await.
-            await Task.Run(() => pc.Connect());
+            try
+            {
+                // Only the blocking Connect runs on the thread pool. The send and Close resume on the
+                // UI thread after the await.
+                await Task.Run(() => pc.Connect());
 
-            if (level == OC_LEVEL.OC_Normal)
-            {
-                TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_GPU_OC, (uint)TsDotNetLib.Shared.GPU_Freq.Normal);
-                pc.Close();
+                if (level == OC_LEVEL.OC_Normal)
+                {
+                    TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_GPU_OC, (uint)TsDotNetLib.Shared.GPU_Freq.Normal);
+                    pc.Close();
+                }
+                else if (level == OC_LEVEL.OC_Faster)
+                {
+                    TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_GPU_OC, (uint)TsDotNetLib.Shared.GPU_Freq.Faster);
+                    pc.Close();
+                }
+                else if (level == OC_LEVEL.OC_Turbo)
+                {
+                    TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_GPU_OC, (uint)TsDotNetLib.Shared.GPU_Freq.Turbo);
+                    pc.Close();
+                }
+                else
+                {
+                    pc.Close();
+                }
             }
-            else if (level == OC_LEVEL.OC_Faster)
-            {
-                TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_GPU_OC, (uint)TsDotNetLib.Shared.GPU_Freq.Faster);
-                pc.Close();
-            }
-            else if (level == OC_LEVEL.OC_Turbo)
-            {
-                TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_GPU_OC, (uint)TsDotNetLib.Shared.GPU_Freq.Turbo);
-                pc.Close();
-            }
-            else
+            catch (Exception)
             {
                 pc.Close();
             }
@@ -682,24 +691,31 @@ namespace PredatorSense
         private async void set_cpu_oc_state(OC_LEVEL level)
         {
             NamedPipeClientStream pc = new NamedPipeClientStream(@".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-            await Task.Run(() => pc.Connect());
+            try
+            {
+                await Task.Run(() => pc.Connect());
 
-            if (level == OC_LEVEL.OC_Normal)
-            {
-                TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_CPU_OC, (uint)TsDotNetLib.Shared.CPU_Freq.Normal);
-                pc.Close();
+                if (level == OC_LEVEL.OC_Normal)
+                {
+                    TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_CPU_OC, (uint)TsDotNetLib.Shared.CPU_Freq.Normal);
+                    pc.Close();
+                }
+                else if (level == OC_LEVEL.OC_Faster)
+                {
+                    TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_CPU_OC, (uint)TsDotNetLib.Shared.CPU_Freq.Faster);
+                    pc.Close();
+                }
+                else if (level == OC_LEVEL.OC_Turbo)
+                {
+                    TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_CPU_OC, (uint)TsDotNetLib.Shared.CPU_Freq.Turbo);
+                    pc.Close();
+                }
+                else
+                {
+                    pc.Close();
+                }
             }
-            else if (level == OC_LEVEL.OC_Faster)
-            {
-                TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_CPU_OC, (uint)TsDotNetLib.Shared.CPU_Freq.Faster);
-                pc.Close();
-            }
-            else if (level == OC_LEVEL.OC_Turbo)
-            {
-                TsDotNetLib.IPCMethods.SendCommandByNamedPipe(pc, (uint)TsDotNetLib.Shared.Command.SET_CPU_OC, (uint)TsDotNetLib.Shared.CPU_Freq.Turbo);
-                pc.Close();
-            }
-            else
+            catch (Exception)
             {
                 pc.Close();
             }
