@@ -49,6 +49,8 @@ namespace GCUI
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(System.IntPtr Hwnd);
+        [DllImport("user32.dll")]
+        internal static extern int ReleaseDC(System.IntPtr Hwnd, System.IntPtr hdc);
         /// <summary>
         /// GetDC with a zero handle gives the whole screen's device context, so this is the screen
         /// DPI; GetDpiY is not used in this class.
@@ -57,14 +59,18 @@ namespace GCUI
         {
             get
             {
-                return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX);
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try { return GetDeviceCaps(hdc, LOGPIXELSX); }
+                finally { ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
         internal static double GetDpiY
         {
             get
             {
-                return GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSY);
+                IntPtr hdc = GetDC(IntPtr.Zero);
+                try { return GetDeviceCaps(hdc, LOGPIXELSY); }
+                finally { ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
         #endregion

@@ -4,7 +4,6 @@
  */
 using System;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
 
@@ -12,10 +11,6 @@ namespace PredatorSense
 {
     public static class Startup
     {
-        [DllImport("gdi32.dll")]
-        private static extern int GetDeviceCaps(IntPtr hdc, int Index);
-        [DllImport("user32.dll")]
-        private static extern IntPtr GetDC(IntPtr Hwnd);
 
         private const int LOGPIXELSX = 88;
 
@@ -33,7 +28,9 @@ namespace PredatorSense
         /// <summary>The same DPI buckets as the windows use: 96, 120, 144 or 192.</summary>
         private static string DpiFolder()
         {
-            int dpi = GetDeviceCaps(GetDC(IntPtr.Zero), LOGPIXELSX);
+            IntPtr hdc = Win32API.GetDC(IntPtr.Zero);
+            int dpi = Win32API.GetDeviceCaps(hdc, LOGPIXELSX);
+            Win32API.ReleaseDC(IntPtr.Zero, hdc);
             if (dpi >= 192) return "192";
             if (dpi >= 144) return "144";
             if (dpi >= 120) return "120";

@@ -27,6 +27,8 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
+        [DllImport("user32.dll")]
+        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         /// <summary>
         /// GetDeviceCaps index for horizontal logical pixels per inch, read by GetDpiX.
         /// </summary>
@@ -187,7 +189,9 @@ namespace PredatorSense
         {
             get
             {
-                return GetDeviceCaps(GetDC(System.IntPtr.Zero), importWarn.LOGPIXELSX);
+                IntPtr hdc = GetDC(System.IntPtr.Zero);
+                try { return GetDeviceCaps(hdc, importWarn.LOGPIXELSX); }
+                finally { ReleaseDC(System.IntPtr.Zero, hdc); }
             }
         }
 

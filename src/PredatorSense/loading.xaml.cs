@@ -31,19 +31,25 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
+        [DllImport("user32.dll")]
+        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
 
         internal static double GetDpiX
         {
             get
             {
-                return GetDeviceCaps(GetDC(System.IntPtr.Zero), LOGPIXELSX);
+                IntPtr hdc = GetDC(System.IntPtr.Zero);
+                try { return GetDeviceCaps(hdc, LOGPIXELSX); }
+                finally { ReleaseDC(System.IntPtr.Zero, hdc); }
             }
         }
         internal static double GetDpiY
         {
             get
             {
-                return GetDeviceCaps(GetDC(System.IntPtr.Zero), LOGPIXELSY);
+                IntPtr hdc = GetDC(System.IntPtr.Zero);
+                try { return GetDeviceCaps(hdc, LOGPIXELSY); }
+                finally { ReleaseDC(System.IntPtr.Zero, hdc); }
             }
         }
 
