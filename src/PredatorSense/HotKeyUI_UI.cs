@@ -836,7 +836,14 @@ namespace PredatorSense
                         }
                         else
                         {
-                            ZipDir((String)Application.Current.Properties["currentProfilePath"], dlg.FileName, "ZIP_PASSWORD_PLACEHOLDER", true);
+                            if (!ZipDir((String)Application.Current.Properties["currentProfilePath"], dlg.FileName, "ZIP_PASSWORD_PLACEHOLDER", true))
+                            {
+                                this.bg_mask_Rectangle.Visibility = Visibility.Visible;
+                                Failed_Attention failed_Attention = new Failed_Attention(1);
+                                failed_Attention.Owner = this;
+                                failed_Attention.ShowDialog();
+                                this.bg_mask_Rectangle.Visibility = Visibility.Hidden;
+                            }
                         }
                     }
                 }

@@ -682,7 +682,13 @@ namespace PredatorSense {
                         bg_mask_Rectangle.Visibility = Visibility.Collapsed;
                     } else {
 
-                        ZipDir((String)Application.Current.Properties["currentProfilePath"], fileDialog.FileName, "ZIP_PASSWORD_PLACEHOLDER", true);
+                        if (!ZipDir((String)Application.Current.Properties["currentProfilePath"], fileDialog.FileName, "ZIP_PASSWORD_PLACEHOLDER", true)) {
+                            bg_mask_Rectangle.Visibility = Visibility.Visible;
+                            Failed_Attention fail_window = new Failed_Attention(1);
+                            fail_window.Owner = this;
+                            fail_window.ShowDialog();
+                            bg_mask_Rectangle.Visibility = Visibility.Collapsed;
+                        }
                     }
                 }
             } catch (Exception) {
