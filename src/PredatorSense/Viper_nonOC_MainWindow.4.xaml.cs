@@ -433,7 +433,16 @@ namespace PredatorSense {
                     profileDirName = (String)Application.Current.Properties["currentProfileName"] + " (" + i + ")";
                     copyDirName = System.IO.Path.Combine(this.mainDir, profileDirName);
                     if (!Directory.Exists(copyDirName)) {
-                        DirectoryCopy((String)Application.Current.Properties["currentProfilePath"], copyDirName, true);
+                        // If copying fails partway, the partly copied folder is removed and no
+                        // list entry is created.
+                        try {
+                            DirectoryCopy((String)Application.Current.Properties["currentProfilePath"], copyDirName, true);
+                        } catch (Exception) {
+                            if (Directory.Exists(copyDirName)) {
+                                Directory.Delete(copyDirName, true);
+                            }
+                            throw;
+                        }
 
                         ListBoxItem newItem = new ListBoxItem();
                         newItem.Content = profileDirName;
@@ -464,8 +473,8 @@ namespace PredatorSense {
         }
         /// <summary>
         /// Copies every file in sourceDirName to destDirName and, when copySubDirs is set, recurses
-        /// into each subfolder. Existing target files are not overwritten: CopyTo throws and the
-        /// catch stops copying that folder, while the caller still sees no error.
+        /// into each subfolder. Existing target files are not overwritten: CopyTo throws, and any
+        /// failure is passed on to the caller, so the whole copy stops.
         /// </summary>
         private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs) {
             // source: http://msdn.microsoft.com/zh-tw/library/bb762914.aspx
@@ -473,8 +482,8 @@ namespace PredatorSense {
                 // Get the subdirectories for the specified directory.
                 DirectoryInfo dir = new DirectoryInfo(sourceDirName);
                 DirectoryInfo[] dirs = dir.GetDirectories();
-                // GetDirectories above already throws for a missing source, which the catch
-                // swallows, so this explicit throw ends the same way.
+                // GetDirectories above already throws for a missing source, so this explicit
+                // throw ends the same way.
                 if (!dir.Exists) {
                     throw new DirectoryNotFoundException(
                         "Source directory does not exist or could not be found: " + sourceDirName);
@@ -500,7 +509,7 @@ namespace PredatorSense {
                     }
                 }
             } catch (Exception) {
-
+                throw;
             }
         }
         /// <summary>
