@@ -92,8 +92,12 @@ namespace PredatorSense
                         {
                             // ExtractZip returns false for a missing file or any extraction error,
                             // such as a wrong password. That case shows failure dialog type 0
-                            // below.
+                            // below. The partly extracted folder is removed.
                             is_continue_import = false;
+                            if (Directory.Exists(mainDir + name))
+                            {
+                                Directory.Delete(mainDir + name, true);
+                            }
                         }
                     }
 

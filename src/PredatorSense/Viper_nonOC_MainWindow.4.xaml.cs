@@ -554,8 +554,12 @@ namespace PredatorSense {
                             if (!Directory.Exists(mainDir + newProfileName + "\\" + "MacroKeyPool")) {
                                 Directory.CreateDirectory(mainDir + newProfileName + "\\" + "MacroKeyPool");
                             }
-                        } else
+                        } else {
                             result = false;
+                            if (Directory.Exists(mainDir + newProfileName)) {
+                                Directory.Delete(mainDir + newProfileName, true);
+                            }
+                        }
                     }
 
                     // A failed extraction, including one refused by the path check in ExtractZip,
