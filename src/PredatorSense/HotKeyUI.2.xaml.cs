@@ -532,6 +532,8 @@ namespace PredatorSense
                 // The old name is kept so it can be replaced inside macro paths stored in
                 // Main.xml.
                 string content_string = lbitem.Content.ToString();
+                object old_tag = lbitem.Tag;
+                object old_select_tag = selectBox.Tag;
 
                 lbitem.Content = textbox.Text;
                 // mainDir is joined by plain concatenation, so it must end with a path separator
@@ -546,8 +548,15 @@ namespace PredatorSense
                 // reWriteProfileName moves the folder found at currentProfilePath, which still
                 // holds the old path, and then sets the property to the new path. Main.xml below
                 // is therefore loaded from the moved folder. If the move fails, the property keeps
-                // the old path.
+                // the old path, so the item is restored and the rename stops.
                 this.reWriteProfileName(lbitem, mainDir + lbitem.Content);
+                if (!Directory.Exists((string)lbitem.Tag))
+                {
+                    lbitem.Content = content_string;
+                    lbitem.Tag = old_tag;
+                    selectBox.Tag = old_select_tag;
+                    return;
+                }
                 
                 XmlDocument oDoc = new XmlDocument();
                 oDoc.XmlResolver = null;
