@@ -942,6 +942,7 @@ namespace PredatorSense
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

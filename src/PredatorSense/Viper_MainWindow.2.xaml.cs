@@ -595,8 +595,9 @@ namespace PredatorSense
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
+                throw;
             }
 
 
