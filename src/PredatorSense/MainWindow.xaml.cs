@@ -38,7 +38,7 @@ namespace PredatorSense
         /// ComboBox template, and attaches the invalid-character handlers to it. When called off
         /// the UI thread, the lookup and wiring go through Dispatcher.Invoke, because WPF elements
         /// may only be touched on their owning thread. If the part is not found, nothing is
-        /// attached. Each call adds the handlers again, so two calls attach them twice.
+        /// attached. Each call removes the handlers before adding them, so they are attached once.
         /// </summary>
         private void DelaySetEventHandlerToTextBoxInComboBox()
         {
@@ -51,6 +51,9 @@ namespace PredatorSense
                     textBox = (TextBox)selectBox.Template.FindName("PART_EditableTextBox", selectBox);
                     if (textBox != null)
                     {
+                        TextCompositionManager.RemovePreviewTextInputStartHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
+                        TextCompositionManager.RemovePreviewTextInputUpdateHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
+                        textBox.TextChanged -= TextChanged_CheckInvalidCharacters;
                         TextCompositionManager.AddPreviewTextInputStartHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
                         TextCompositionManager.AddPreviewTextInputUpdateHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
                         textBox.TextChanged += TextChanged_CheckInvalidCharacters;
@@ -65,6 +68,9 @@ namespace PredatorSense
                         TextBox textBox2 = (TextBox)selectBox.Template.FindName("PART_EditableTextBox", selectBox);
                         if (textBox2 != null)
                         {
+                            TextCompositionManager.RemovePreviewTextInputStartHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
+                            TextCompositionManager.RemovePreviewTextInputUpdateHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
+                            textBox2.TextChanged -= TextChanged_CheckInvalidCharacters;
                             TextCompositionManager.AddPreviewTextInputStartHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
                             TextCompositionManager.AddPreviewTextInputUpdateHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
                             textBox2.TextChanged += TextChanged_CheckInvalidCharacters;

@@ -576,6 +576,9 @@ namespace PredatorSense
                     {
                         // 使用Preview是為了覆蓋Template中預設處理中文輸入事件的部份
                         // Input language change event (中文輸入)
+                        TextCompositionManager.RemovePreviewTextInputStartHandler(selectBox_TextBox, PreviewTextInput_CheckInvalidCharacters);
+                        TextCompositionManager.RemovePreviewTextInputUpdateHandler(selectBox_TextBox, PreviewTextInput_CheckInvalidCharacters);
+                        selectBox_TextBox.TextChanged -= TextChanged_CheckInvalidCharacters;
                         TextCompositionManager.AddPreviewTextInputStartHandler(selectBox_TextBox, PreviewTextInput_CheckInvalidCharacters);
 
                         // Composing Chinese character event. (中文輸入)
@@ -598,6 +601,9 @@ namespace PredatorSense
                         {
                             // 使用Preview是為了覆蓋Template中預設處理中文輸入事件的部份
                             // Input language change event (中文輸入)
+                            TextCompositionManager.RemovePreviewTextInputStartHandler(selectBox_TextBox, PreviewTextInput_CheckInvalidCharacters);
+                            TextCompositionManager.RemovePreviewTextInputUpdateHandler(selectBox_TextBox, PreviewTextInput_CheckInvalidCharacters);
+                            selectBox_TextBox.TextChanged -= TextChanged_CheckInvalidCharacters;
                             TextCompositionManager.AddPreviewTextInputStartHandler(selectBox_TextBox, PreviewTextInput_CheckInvalidCharacters);
 
                             // Composing Chinese character event. (中文輸入)
