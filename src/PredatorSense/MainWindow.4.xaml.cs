@@ -1188,9 +1188,10 @@ namespace PredatorSense
 		/// </summary>
 		private void GetTemperatureAndFanSpeed()
 		{
+			NamedPipeClientStream namedPipeClientStream = null;
 			try
 			{
-				NamedPipeClientStream namedPipeClientStream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+				namedPipeClientStream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
 				namedPipeClientStream.Connect();
 				TsDotNetLib.IPCMethods.SendCommandByNamedPipe(namedPipeClientStream, 15u);
 				namedPipeClientStream.WaitForPipeDrain();
@@ -1230,6 +1231,11 @@ namespace PredatorSense
 			catch (Exception)
 			{
 			}
+			finally
+			{
+				if (namedPipeClientStream != null)
+					namedPipeClientStream.Close();
+			}
 		}
 
 		/// <summary>
@@ -1239,12 +1245,14 @@ namespace PredatorSense
 		/// </summary>
 		private void GetCPUFrequency()
 		{
+			ServiceController serviceController = null;
+			NamedPipeClientStream namedPipeClientStream = null;
 			try
 			{
-				ServiceController serviceController = new ServiceController(ite_oc_service_name);
+				serviceController = new ServiceController(ite_oc_service_name);
 				if (serviceController.Status == ServiceControllerStatus.Running)
 				{
-					NamedPipeClientStream namedPipeClientStream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
+					namedPipeClientStream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
 					namedPipeClientStream.Connect();
 					TsDotNetLib.IPCMethods.SendCommandByNamedPipe(namedPipeClientStream, 13u, 2u);
 					namedPipeClientStream.WaitForPipeDrain();
@@ -1266,6 +1274,13 @@ namespace PredatorSense
 			}
 			catch (Exception)
 			{
+			}
+			finally
+			{
+				if (namedPipeClientStream != null)
+					namedPipeClientStream.Close();
+				if (serviceController != null)
+					serviceController.Close();
 			}
 		}
 
