@@ -92,8 +92,12 @@ namespace PredatorSense
                         {
                             // ExtractZip returns false for a missing file or any extraction error,
                             // such as a wrong password. That case shows failure dialog type 0
-                            // below.
+                            // below. The partly extracted folder is removed.
                             is_continue_import = false;
+                            if (Directory.Exists(mainDir + name))
+                            {
+                                Directory.Delete(mainDir + name, true);
+                            }
                         }
                     }
 
@@ -256,7 +260,13 @@ namespace PredatorSense
                     {
                         // Zips the whole current profile folder, including subfolders, with the
                         // fixed password.
-                        ZipDir((string)Application.Current.Properties["currentProfilePath"], dialog.FileName, "ZIP_PASSWORD_PLACEHOLDER", true);
+                        if (!ZipDir((string)Application.Current.Properties["currentProfilePath"], dialog.FileName, "ZIP_PASSWORD_PLACEHOLDER", true))
+                        {
+                            bg_mask_Rectangle.Visibility = Visibility.Visible;
+                            Failed_Attention attention = new Failed_Attention(1) { Owner = this };
+                            attention.ShowDialog();
+                            bg_mask_Rectangle.Visibility = Visibility.Hidden;
+                        }
                     }
                 }
 

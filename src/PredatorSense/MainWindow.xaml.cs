@@ -38,7 +38,7 @@ namespace PredatorSense
         /// ComboBox template, and attaches the invalid-character handlers to it. When called off
         /// the UI thread, the lookup and wiring go through Dispatcher.Invoke, because WPF elements
         /// may only be touched on their owning thread. If the part is not found, nothing is
-        /// attached. Each call adds the handlers again, so two calls attach them twice.
+        /// attached. Each call removes the handlers before adding them, so they are attached once.
         /// </summary>
         private void DelaySetEventHandlerToTextBoxInComboBox()
         {
@@ -51,6 +51,9 @@ namespace PredatorSense
                     textBox = (TextBox)selectBox.Template.FindName("PART_EditableTextBox", selectBox);
                     if (textBox != null)
                     {
+                        TextCompositionManager.RemovePreviewTextInputStartHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
+                        TextCompositionManager.RemovePreviewTextInputUpdateHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
+                        textBox.TextChanged -= TextChanged_CheckInvalidCharacters;
                         TextCompositionManager.AddPreviewTextInputStartHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
                         TextCompositionManager.AddPreviewTextInputUpdateHandler(textBox, PreviewTextInput_CheckInvalidCharacters);
                         textBox.TextChanged += TextChanged_CheckInvalidCharacters;
@@ -65,6 +68,9 @@ namespace PredatorSense
                         TextBox textBox2 = (TextBox)selectBox.Template.FindName("PART_EditableTextBox", selectBox);
                         if (textBox2 != null)
                         {
+                            TextCompositionManager.RemovePreviewTextInputStartHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
+                            TextCompositionManager.RemovePreviewTextInputUpdateHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
+                            textBox2.TextChanged -= TextChanged_CheckInvalidCharacters;
                             TextCompositionManager.AddPreviewTextInputStartHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
                             TextCompositionManager.AddPreviewTextInputUpdateHandler(textBox2, PreviewTextInput_CheckInvalidCharacters);
                             textBox2.TextChanged += TextChanged_CheckInvalidCharacters;
@@ -969,8 +975,21 @@ namespace PredatorSense
                     newPath = System.IO.Path.Combine(mainDir, newName);
                     if (!Directory.Exists(newPath))
                     {
-                        DirectoryCopy((string)(Application.Current.Properties["currentProfilePath"]),
-                                       newPath, true);
+                        // If copying fails partway, the partly copied folder is removed and no
+                        // list entry is created.
+                        try
+                        {
+                            DirectoryCopy((string)(Application.Current.Properties["currentProfilePath"]),
+                                           newPath, true);
+                        }
+                        catch (Exception)
+                        {
+                            if (Directory.Exists(newPath))
+                            {
+                                Directory.Delete(newPath, true);
+                            }
+                            throw;
+                        }
 
                         ListBoxItem copyItem = new ListBoxItem();
                         copyItem.Content = newName;
@@ -1005,9 +1024,8 @@ namespace PredatorSense
         }
 
         /// <summary>
-        /// Copies files first, then recurses into subfolders when copySubDirs is true. Each
-        /// recursive call has its own catch, so a failure in one subfolder does not stop its
-        /// siblings.
+        /// Copies files first, then recurses into subfolders when copySubDirs is true. Any
+        /// failure is passed on to the caller, so the whole copy stops at the first error.
         /// </summary>
         private static void DirectoryCopy(string sourceDirName, string destDirName, bool copySubDirs)
         {
@@ -1053,7 +1071,7 @@ namespace PredatorSense
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }
