@@ -146,12 +146,10 @@ namespace GCUI
         public static int ReadReg(string path, string key)
         {
             int Value = 0;
-            RegistryKey rk = null;
-
             try
             {
                 using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-                using (rk = baseKey.OpenSubKey(path))
+                using (RegistryKey rk = baseKey.OpenSubKey(path))
                 {
                     Value = Convert.ToInt32(rk.GetValue(key));
                 }
@@ -170,12 +168,10 @@ namespace GCUI
         public static string ReadRegSZ(string path, string key)
         {
             string Value = string.Empty;
-            RegistryKey rk = null;
-
             try
             {
                 using (var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-                using (rk = baseKey.OpenSubKey(path))
+                using (RegistryKey rk = baseKey.OpenSubKey(path))
                 {
                     Value = rk.GetValue(key).ToString();
                 }

@@ -1219,11 +1219,10 @@ namespace PredatorSense
             try
             {
                 int result = 0;
-                RegistryKey zhuji = null;
                 using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
-                using (zhuji = baseKey.OpenSubKey(path))
+                using (RegistryKey subKey = baseKey.OpenSubKey(path))
                 {
-                    result = Convert.ToInt32(zhuji.GetValue(key));
+                    result = Convert.ToInt32(subKey.GetValue(key));
                 }
 
                 return result;
