@@ -279,8 +279,8 @@ namespace PredatorSense
         }
 
         /// <summary>
-        /// Connect blocks the calling thread until the session's agent pipe accepts; only the send
-        /// and drain run on the thread pool. Command 3 carries the state as a UInt32, 1 for on and
+        /// Connect, the send and the drain run on the thread pool, so the window does not wait for
+        /// the session's agent pipe. Command 3 carries the state as a UInt32, 1 for on and
         /// 0 for off, and after the pipe closes the notice is posted with that same value. Any
         /// failure, including a failed connect, is swallowed and no notice is sent.
         /// </summary>
@@ -289,9 +289,9 @@ namespace PredatorSense
             try
             {
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + session_id, PipeDirection.InOut);
-                cline_stream.Connect();
                 var t1 = Task.Run(() =>
                 {
+                    cline_stream.Connect();
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 3, new object[] { Convert.ToUInt32(status) });
                     cline_stream.WaitForPipeDrain();
 
@@ -637,9 +637,9 @@ namespace PredatorSense
                 try
                 {
                     NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + this.session_id, PipeDirection.InOut);
-                    cline_stream.Connect();
                     var t1 = Task.Run(() =>
                     {
+                        cline_stream.Connect();
                         IPCMethods.SendCommandByNamedPipe(cline_stream, 6, new object[] { type, state });
                         cline_stream.WaitForPipeDrain();
                         return 0;
