@@ -34,8 +34,6 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll", EntryPoint = "GetDC")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
-        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
-        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         private static int GetScreenDeviceCaps(int index)
         {
             IntPtr hdc = GetDC(IntPtr.Zero);
@@ -45,7 +43,7 @@ namespace PredatorSense
             }
             finally
             {
-                ReleaseDC(IntPtr.Zero, hdc);
+                Win32API.ReleaseDC(IntPtr.Zero, hdc);
             }
         }
         /// <summary>

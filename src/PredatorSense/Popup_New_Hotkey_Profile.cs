@@ -35,9 +35,6 @@ namespace PredatorSense
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
-        [DllImport("user32.dll")]
-        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
-
         /// <summary>
         /// Queries the screen device context (GetDC with a null window) every time it is read, so
         /// the value follows the current system DPI, where 96 means 100% scaling.
@@ -48,7 +45,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 try { return (GetDeviceCaps(hdc, LOGPIXELSX)); }
-                finally { ReleaseDC(IntPtr.Zero, hdc); }
+                finally { Win32API.ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
 
@@ -61,7 +58,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 try { return (GetDeviceCaps(hdc, LOGPIXELSY)); }
-                finally { ReleaseDC(IntPtr.Zero, hdc); }
+                finally { Win32API.ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
         /// <summary>

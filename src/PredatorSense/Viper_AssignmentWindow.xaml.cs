@@ -437,13 +437,11 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll", EntryPoint = "GetDC")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
-        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
-        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         /// <summary>
         /// Reads the horizontal DPI of the whole screen through a device context for a null window
         /// handle.
         /// </summary>
-        internal static double GetDpiX { get { IntPtr hdc = GetDC(IntPtr.Zero); int dpi = GetDeviceCaps(hdc, LOGPIXELSX); ReleaseDC(IntPtr.Zero, hdc); return dpi; } }
+        internal static double GetDpiX { get { IntPtr hdc = GetDC(IntPtr.Zero); int dpi = GetDeviceCaps(hdc, LOGPIXELSX); Win32API.ReleaseDC(IntPtr.Zero, hdc); return dpi; } }
 
         /// <summary>
         /// Shrinks a window taller than the work area to the work area's height while keeping its

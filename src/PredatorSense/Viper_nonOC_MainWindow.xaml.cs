@@ -28,7 +28,6 @@ using PredatorSense.ControllerMethods;
 using TsDotNetLib;
 using ICSharpCode.SharpZipLib.Zip;
 using System.ServiceProcess;
-using System.Runtime.InteropServices;
 using static PredatorSense.CommonFunction;
 using static PredatorSense.Win32API;
 
@@ -105,7 +104,7 @@ namespace PredatorSense
                 }
                 finally
                 {
-                    ReleaseDesktopDC(IntPtr.Zero, desktop);
+                    ReleaseDC(IntPtr.Zero, desktop);
                 }
             }
         }
@@ -122,13 +121,10 @@ namespace PredatorSense
                 }
                 finally
                 {
-                    ReleaseDesktopDC(IntPtr.Zero, desktop);
+                    ReleaseDC(IntPtr.Zero, desktop);
                 }
             }
         }
-
-        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
-        private static extern int ReleaseDesktopDC(IntPtr hWnd, IntPtr hDC);
 
         #endregion Native
 

@@ -128,8 +128,6 @@ namespace PredatorSense
 
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetDC")]  internal static extern IntPtr GetDC(IntPtr Hwnd);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")] private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
-
         const int LOGPIXELSX = 88;
 
         /// <summary>
@@ -142,7 +140,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 try { return GetDeviceCaps(hdc, LOGPIXELSX); }
-                finally { ReleaseDC(IntPtr.Zero, hdc); }
+                finally { Win32API.ReleaseDC(IntPtr.Zero, hdc); }
             }
         }
 

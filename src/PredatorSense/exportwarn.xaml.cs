@@ -234,8 +234,6 @@ namespace PredatorSense
 
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetDC")]  internal static extern IntPtr GetDC(IntPtr Hwnd);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")] private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
-
         const int LOGPIXELSX = 88;
 
         internal static double GetDpiX
@@ -249,7 +247,7 @@ namespace PredatorSense
                 }
                 finally
                 {
-                    ReleaseDC(IntPtr.Zero, hdc);
+                    Win32API.ReleaseDC(IntPtr.Zero, hdc);
                 }
             }
         }

@@ -93,9 +93,6 @@ namespace PredatorSense
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "GetDC")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")]
-        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
-
         private static double ReadScreenCaps(int index)
         {
             IntPtr hdc = GetDC(IntPtr.Zero);
@@ -105,7 +102,7 @@ namespace PredatorSense
             }
             finally
             {
-                ReleaseDC(IntPtr.Zero, hdc);
+                Win32API.ReleaseDC(IntPtr.Zero, hdc);
             }
         }
 

@@ -42,9 +42,6 @@ namespace PredatorSense
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
-        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
-
         /// <summary>
         /// Returns the logical pixels per inch of the whole-screen device context, obtained from
         /// GetDC with a null handle; the constructor buckets this value to choose the image and
@@ -56,7 +53,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 int dpiX = GetDeviceCaps(hdc, LOGPIXELSX);
-                ReleaseDC(IntPtr.Zero, hdc);
+                Win32API.ReleaseDC(IntPtr.Zero, hdc);
                 return dpiX;
             }
         }

@@ -46,8 +46,6 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
-        [DllImport("User32.dll")]
-        private static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         /// <summary>
         /// Reads the screen device context on each access and returns the whole-number DPI widened
         /// to double.
@@ -58,7 +56,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 int dpi = GetDeviceCaps(hdc, LOGPIXELSX);
-                ReleaseDC(IntPtr.Zero, hdc);
+                Win32API.ReleaseDC(IntPtr.Zero, hdc);
                 return dpi;
             }
         }
@@ -68,7 +66,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(IntPtr.Zero);
                 int dpi = GetDeviceCaps(hdc, LOGPIXELSY);
-                ReleaseDC(IntPtr.Zero, hdc);
+                Win32API.ReleaseDC(IntPtr.Zero, hdc);
                 return dpi;
             }
         }

@@ -27,8 +27,6 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
-        [DllImport("user32.dll")]
-        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         /// <summary>
         /// GetDeviceCaps index for horizontal logical pixels per inch, read by GetDpiX.
         /// </summary>
@@ -191,7 +189,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(System.IntPtr.Zero);
                 try { return GetDeviceCaps(hdc, importWarn.LOGPIXELSX); }
-                finally { ReleaseDC(System.IntPtr.Zero, hdc); }
+                finally { Win32API.ReleaseDC(System.IntPtr.Zero, hdc); }
             }
         }
 

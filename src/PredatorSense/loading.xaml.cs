@@ -31,8 +31,6 @@ namespace PredatorSense
         internal static extern int GetDeviceCaps(IntPtr hdc, int Index);
         [DllImport("user32.dll")]
         internal static extern IntPtr GetDC(IntPtr Hwnd);
-        [DllImport("user32.dll")]
-        internal static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
 
         internal static double GetDpiX
         {
@@ -40,7 +38,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(System.IntPtr.Zero);
                 try { return GetDeviceCaps(hdc, LOGPIXELSX); }
-                finally { ReleaseDC(System.IntPtr.Zero, hdc); }
+                finally { Win32API.ReleaseDC(System.IntPtr.Zero, hdc); }
             }
         }
         internal static double GetDpiY
@@ -49,7 +47,7 @@ namespace PredatorSense
             {
                 IntPtr hdc = GetDC(System.IntPtr.Zero);
                 try { return GetDeviceCaps(hdc, LOGPIXELSY); }
-                finally { ReleaseDC(System.IntPtr.Zero, hdc); }
+                finally { Win32API.ReleaseDC(System.IntPtr.Zero, hdc); }
             }
         }
 
