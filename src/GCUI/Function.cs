@@ -250,8 +250,8 @@ namespace GCUI
 
 
         /// <summary>
-        /// Makes up to three attempts to start the named service, and any exception, such as a
-        /// missing service or denied access, is swallowed.
+        /// Makes up to three attempts to start the named service, waiting up to 10 s for each, and
+        /// any exception, such as a missing service or denied access, is swallowed.
         /// </summary>
         public static void RunLauncher()
         {
@@ -267,7 +267,13 @@ namespace GCUI
                         break;
 
                     sc3.Start();
-                    sc3.WaitForStatus(ServiceControllerStatus.Running);
+                    try
+                    {
+                        sc3.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(10));
+                    }
+                    catch (System.ServiceProcess.TimeoutException)
+                    {
+                    }
                 }
 
                 if (sc3 != null)

@@ -110,7 +110,7 @@ namespace GCUI
                 {
                     using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
                     {
-                        pipeClient.Connect();
+                        pipeClient.Connect(3000);
                         IPCMethods.SendCommandByNamedPipe(pipeClient, 18, input);
                         pipeClient.WaitForPipeDrain();
                         pipeClient.Read(kSvcCmdWMISetAlririoGamingLedBehaviorResult, 0, kSvcCmdWMISetAlririoGamingLedBehaviorResult.Length);
@@ -176,7 +176,7 @@ namespace GCUI
                 {
                     using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
                     {
-                        pipeClient.Connect();
+                        pipeClient.Connect(3000);
                         IPCMethods.SendCommandByNamedPipe(pipeClient, 19, input);
                         pipeClient.WaitForPipeDrain();
                         pipeClient.Read(kSvcCmdWMISetAlririoGamingRgbSettingResult, 0, kSvcCmdWMISetAlririoGamingRgbSettingResult.Length);
@@ -248,7 +248,7 @@ namespace GCUI
                 // Get LED RGB setting
                 using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
                 {
-                    pipeClient.Connect();
+                    pipeClient.Connect(3000);
                     IPCMethods.SendCommandByNamedPipe(pipeClient, 17, input);
                     pipeClient.WaitForPipeDrain();
                     pipeClient.Read(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 0, kSvcCmdWMIGetAlririoGamingRgbSettingResult.Length);
@@ -276,7 +276,7 @@ namespace GCUI
                 // Get LED behavior setting
                 using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
                 {
-                    pipeClient.Connect();
+                    pipeClient.Connect(3000);
                     IPCMethods.SendCommandByNamedPipe(pipeClient, 16, input);
                     pipeClient.WaitForPipeDrain();
                     pipeClient.Read(kSvcCmdWMIGetAlririoGamingRgbSettingResult, 0, kSvcCmdWMIGetAlririoGamingRgbSettingResult.Length);
@@ -454,7 +454,7 @@ namespace GCUI
             {
                 using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
                 {
-                    pipeClient.Connect();
+                    pipeClient.Connect(3000);
                     IPCMethods.SendCommandByNamedPipe(pipeClient, 21, input);
                     pipeClient.WaitForPipeDrain();
                     pipeClient.Read(kSvcCmdWMIGetAlririoGamingSysConfigResult, 0, kSvcCmdWMIGetAlririoGamingSysConfigResult.Length);
@@ -502,7 +502,7 @@ namespace GCUI
                     byte[] kSvcCmdWMISetAlririoGamingSysConfigResult = new byte[13];
                     using (NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", "gamingcenter_service", PipeDirection.InOut))
                     {
-                        pipeClient.Connect();
+                        pipeClient.Connect(3000);
                         IPCMethods.SendCommandByNamedPipe(pipeClient, 22, input);
                         pipeClient.WaitForPipeDrain();
                         pipeClient.Read(kSvcCmdWMISetAlririoGamingSysConfigResult, 0, kSvcCmdWMISetAlririoGamingSysConfigResult.Length);

@@ -51,9 +51,9 @@ namespace PredatorSense
 						// gives 0b0101, so the value is (5 << 40) | 8.
 						ulong intput = (Convert.ToUInt64(xmlElement.GetAttribute("light1").Equals("1")) | (Convert.ToUInt64(xmlElement.GetAttribute("light2").Equals("1")) << 1) | (Convert.ToUInt64(xmlElement.GetAttribute("light3").Equals("1")) << 2) | (Convert.ToUInt64(xmlElement.GetAttribute("light4").Equals("1")) << 3)) << 40 | 8;
 						NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-						// Connect has no timeout, so it blocks the calling thread until the
-						// service pipe accepts.
-						cline_stream.Connect();
+						// Connect blocks the calling thread until the service pipe accepts, for
+						// 3 s at most.
+						cline_stream.Connect(3000);
 						Task<int> task = new Task<int>(delegate
 						{
 							IPCMethods.SendCommandByNamedPipe(cline_stream, 11, new object[1] { intput });
@@ -111,7 +111,7 @@ namespace PredatorSense
 			try
 			{
 				NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-				cline_stream.Connect();
+				cline_stream.Connect(3000);
 				Task<int> task = new Task<int>(delegate
 				{
 					IPCMethods.SendCommandByNamedPipe(cline_stream, 11, new object[1] { intput });
@@ -142,7 +142,7 @@ namespace PredatorSense
 					return;
 				}
 				NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-				cline_stream.Connect();
+				cline_stream.Connect(3000);
 				Task<int> task = new Task<int>(delegate
 				{
 					IPCMethods.SendCommandByNamedPipe(cline_stream, 16, new object[1] { intput });
@@ -168,7 +168,7 @@ namespace PredatorSense
 			try
 			{
 				NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-				cline_stream.Connect();
+				cline_stream.Connect(3000);
 				Task<long> task = new Task<long>(delegate
 				{
 					IPCMethods.SendCommandByNamedPipe(cline_stream, 10, new object[1] { intput });
@@ -203,7 +203,7 @@ namespace PredatorSense
 			try
 			{
 				NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-				cline_stream.Connect();
+				cline_stream.Connect(3000);
 				Task<int> task = new Task<int>(delegate
 				{
 					IPCMethods.SendCommandByNamedPipe(cline_stream, 9, new object[1] { intput });
@@ -230,7 +230,7 @@ namespace PredatorSense
 			try
 			{
 				NamedPipeClientStream client = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + session_id, PipeDirection.InOut);
-				client.Connect();
+				client.Connect(3000);
 				Task<int> task = new Task<int>(delegate
 				{
 					IPCMethods.SendCommandByNamedPipe(client, 5, new object[0]);
@@ -254,7 +254,7 @@ namespace PredatorSense
 				// treated as unsupported.
 				sys_fan2_support = false;
 				NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-				cline_stream.Connect();
+				cline_stream.Connect(3000);
 				Task<long> task = new Task<long>(delegate
 				{
 					IPCMethods.SendCommandByNamedPipe(cline_stream, 17, new object[1] { intput });

@@ -386,7 +386,7 @@ namespace PredatorSense
         /// Sends backlight data to the service named by ite_oc_service_name in a fixed sequence. It
         /// stops any running instance with CMD_CLOSE and waits until the service reports Stopped.
         /// It then relaunches the executable elevated with "-next", retries the pipe connection
-        /// until it succeeds, sends CMD_SET_KBBL, logs the reply and closes the service again. No
+        /// until it succeeds (five times at most), sends CMD_SET_KBBL, logs the reply and closes the service again. No
         /// await comes before the final delay, so every wait and retry loop here runs on the
         /// calling thread.
         /// </summary>
@@ -418,7 +418,7 @@ namespace PredatorSense
 
                                     //close ite_OC_service.exe
                                     NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", sPipeName, PipeDirection.InOut);
-                                    pipeClient.Connect();
+                                    pipeClient.Connect(3000);
                                     IPCMethods.SendCommandByNamedPipe(pipeClient, IPCMethods.IPCCMD_TYPE.CMD_CLOSE);
                                     pipeClient.WaitForPipeDrain();
                                     pipeClient.Close();
@@ -453,16 +453,17 @@ namespace PredatorSense
 
                   
                             NamedPipeClientStream pipeClient_kb;
-                            // Retries every 200 ms while the relaunched service is still starting.
-                            // Only a connection that reports IsConnected leaves the loop.
-                            while (true)
+                            // Retries every 200 ms while the relaunched service is still starting,
+                            // five times at most; the fifth failure ends the update. Only a
+                            // connection that reports IsConnected leaves the loop.
+                            for (int attempt = 1; ; attempt++)
                             {
                                 try
                                 {
                                     pipeClient_kb= new NamedPipeClientStream(".", sPipeName, PipeDirection.InOut);
                                     
                                     //connect ite_OC_service.exe
-                                    pipeClient_kb.Connect();                              
+                                    pipeClient_kb.Connect(3000);                              
 
                                     if (pipeClient_kb.IsConnected == true)
                                     {
@@ -473,6 +474,8 @@ namespace PredatorSense
                                 {
                                     
                                     System.Diagnostics.Debug.Print(ee.ToString());
+                                    if (attempt == 5)
+                                        throw;
                                     Thread.Sleep(200);
                                     continue;
                                 }
@@ -509,7 +512,7 @@ namespace PredatorSense
                                 {
                                     //close ite_OC_service.exe
                                     NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", sPipeName, PipeDirection.InOut);
-                                    pipeClient.Connect();
+                                    pipeClient.Connect(3000);
                                     IPCMethods.SendCommandByNamedPipe(pipeClient, IPCMethods.IPCCMD_TYPE.CMD_CLOSE);
                                     pipeClient.WaitForPipeDrain();
                                     pipeClient.Close();
@@ -553,7 +556,7 @@ namespace PredatorSense
                             NamedPipeClientStream pipeClient = new NamedPipeClientStream(".", sPipeName, PipeDirection.InOut);
                             try
                             {
-                                pipeClient.Connect();
+                                pipeClient.Connect(3000);
                                 IPCMethods.SendCommandByNamedPipe(pipeClient, IPCMethods.IPCCMD_TYPE.CMD_CLOSE);
                                 pipeClient.WaitForPipeDrain();
                             }

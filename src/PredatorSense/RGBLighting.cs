@@ -80,7 +80,7 @@ namespace PredatorSense
                 {
                     ulong zone_color = ((ulong)1 << n) | ((ulong)buf[1 + 4 * n] << 8) | ((ulong)buf[17 + 4 * n] << 16) | ((ulong)buf[33 + 4 * n] << 24);
                     NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                    cline_stream.Connect();
+                    cline_stream.Connect(3000);
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 16, new object[] { zone_color });
                     cline_stream.WaitForPipeDrain();
                     cline_stream.Read(new byte[9], 0, 9);

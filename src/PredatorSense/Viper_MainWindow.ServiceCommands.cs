@@ -61,15 +61,16 @@ namespace PredatorSense
 
         /// <summary>
         /// Reads light1 to light4 from Main.xml in the current profile folder, packs them into one
-        /// value and sends it as command 11. It does nothing if no profile path is set or the file
-        /// has no ROOT/light element. It returns the service's answer, or -1 when nothing was sent.
+        /// value and sends it as command 11. It does nothing if no profile path is set, or the file
+        /// can't be read or has no ROOT/light element. It returns the service's answer, or -1 when nothing was sent.
         /// </summary>
         private async Task<int> Write_KB_BL_async()
         {
             if (System.Windows.Application.Current.Properties["currentProfilePath"] != null)
             {
                 XmlDocument xmlDoc2 = new XmlDocument();
-                xmlDoc2.Load(System.Windows.Application.Current.Properties["currentProfilePath"] + "\\Main.xml");
+                try { xmlDoc2.Load(System.Windows.Application.Current.Properties["currentProfilePath"] + "\\Main.xml"); }
+                catch (Exception) { return -1; }
                 XmlNode xmlNodeRoot2 = xmlDoc2.SelectSingleNode("ROOT/light");
                 if (xmlNodeRoot2 != null)
                 {
@@ -94,7 +95,7 @@ namespace PredatorSense
 
                         // Connect runs on the calling thread; only the send, drain and read move
                         // to the thread pool.
-                        cline_stream.Connect();
+                        cline_stream.Connect(3000);
                         var task = Task.Run(() =>
                         {
                             IPCMethods.SendCommandByNamedPipe(cline_stream, 11, intput);
@@ -132,7 +133,7 @@ namespace PredatorSense
                    "predatorsense_service_namedpipe",
                    PipeDirection.InOut);
 
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var task = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 11, intput);
@@ -163,7 +164,7 @@ namespace PredatorSense
                    Global_var.PIPE_NAME,
                    PipeDirection.InOut);
 
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var task = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, IPCMethods.t_Get_Model_Name);
@@ -195,7 +196,7 @@ namespace PredatorSense
                    "predatorsense_admin_agent" + '_' + session_id,
                    PipeDirection.InOut);
 
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var task = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 5);
@@ -222,7 +223,7 @@ namespace PredatorSense
                        "predatorsense_service_namedpipe",
                        PipeDirection.InOut);
 
-                    cline_stream.Connect();
+                    cline_stream.Connect(3000);
                     var task = Task.Run(() =>
                     {
                         IPCMethods.SendCommandByNamedPipe(cline_stream, 16, intput);
@@ -255,7 +256,7 @@ namespace PredatorSense
                    "predatorsense_service_namedpipe",
                    PipeDirection.InOut);
 
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var task = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 17, intput);
@@ -327,7 +328,7 @@ namespace PredatorSense
                    "predatorsense_service_namedpipe",
                    PipeDirection.InOut);
 
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var task = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 9, intput);
@@ -355,7 +356,7 @@ namespace PredatorSense
                    "predatorsense_service_namedpipe",
                    PipeDirection.InOut);
 
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var task = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 10, intput);

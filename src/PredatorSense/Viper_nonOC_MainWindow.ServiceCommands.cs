@@ -110,9 +110,8 @@ namespace PredatorSense
 
                 NamedPipeClientStream cline_stream;
                 cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                // Connect has no timeout here, so it waits until the service pipe accepts a
-                // client.
-                cline_stream.Connect();
+                // Connect waits until the service pipe accepts a client, for 3 s at most.
+                cline_stream.Connect(3000);
 
                 // The Task is created cold and then started, so the blocking pipe write and read
                 // run off the UI thread. The await brings the code back to the window's context.
@@ -158,7 +157,7 @@ namespace PredatorSense
             {
                 NamedPipeClientStream cline_stream;
                 cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
 
                 Task<long> task = new Task<long>(() =>
                 {
@@ -225,7 +224,7 @@ namespace PredatorSense
                 // The pipe name ends with session_id, so the notice goes to the agent of this
                 // window's session.
                 client = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + session_id, PipeDirection.InOut);
-                client.Connect();
+                client.Connect(3000);
 
                 Task<int> task = new Task<int>(() =>
                 {
@@ -280,7 +279,7 @@ namespace PredatorSense
                 {
                     NamedPipeClientStream cline_stream;
                     cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                    cline_stream.Connect();
+                    cline_stream.Connect(3000);
                     Task<int> task = new Task<int>(() =>
                     {
                         // Command 16 carries the packed colour and group request. The decoded
@@ -311,7 +310,7 @@ namespace PredatorSense
                 sys_fan2_support = false;
                 NamedPipeClientStream cline_stream;
                 cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
 
                 Task<long> task = new Task<long>(() =>
                 {

@@ -346,7 +346,7 @@ namespace PredatorSense
             try
             {
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var t1 = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 9, new object[] { (ulong)intput });
@@ -377,7 +377,7 @@ namespace PredatorSense
             {
                 bool result = false;
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_service_namedpipe", PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 10, new object[] { (uint)gmInput });
                     cline_stream.WaitForPipeDrain();
@@ -531,7 +531,7 @@ namespace PredatorSense
             try
             {
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", "predatorsense_admin_agent_" + session_id, PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 var t1 = Task.Run(() =>
                 {
                     IPCMethods.SendCommandByNamedPipe(cline_stream, 4, new object[] { Convert.ToUInt32(mode) });

@@ -365,7 +365,7 @@ namespace PredatorSense
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
                 try
                 {
-                    cline_stream.Connect();
+                    cline_stream.Connect(3000);
 
                     Task<int> handle = new Task<int>(() =>
                     {
@@ -398,7 +398,7 @@ namespace PredatorSense
                 bool ret = false;   
                 String uri = "predatorsense_service_namedpipe";
                 NamedPipeClientStream cline_stream = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
-                cline_stream.Connect();
+                cline_stream.Connect(3000);
                 IPCMethods.SendCommandByNamedPipe(cline_stream, 10, gmInput);
                 cline_stream.WaitForPipeDrain();
                 byte[] ret_byte = new byte[13];
@@ -544,7 +544,7 @@ namespace PredatorSense
                 String uri;
                 uri = "predatorsense_admin_agent_" + session_id;
                 NamedPipeClientStream client = new NamedPipeClientStream(".", uri, PipeDirection.InOut);
-                client.Connect();
+                client.Connect(3000);
 
                 Task<int> handle = new Task<int>(() =>
                 {
