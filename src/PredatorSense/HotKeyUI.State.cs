@@ -498,7 +498,7 @@ namespace PredatorSense
                     _data[12] = (KB_Color_Line_C == red) ? (byte)TsDotNetLib.Constants.gSense_Color_select.RED : (byte)0;
                     _data[16] = (KB_Color_Line_D == red) ? (byte)TsDotNetLib.Constants.gSense_Color_select.RED : (byte)TsDotNetLib.Constants.gSense_Color_select.BLUE;
                 }
-                SetWMI(BitConverter.ToUInt64(_data, 0));
+                Task.Run(() => Win32API.PSSetWMI(_data));
             }
             catch (Exception ex)
             {

@@ -1072,11 +1072,10 @@ namespace PredatorSense
                     _data[11] = _color[1];
                     _data[15] = _color[2];
 
-                    // The array is packed into one ulong by BitConverter.ToUInt64 from offset 0
-                    // before the call.
+                    // The whole 17-byte array goes to the service.
                     await Task.Run(() =>
                     {
-                        Win32API.PSSetWMI(BitConverter.ToUInt64(_data, 0));
+                        Win32API.PSSetWMI(_data);
                     });
                 }
                 else
@@ -1149,7 +1148,7 @@ namespace PredatorSense
 
                     await Task.Run(() =>
                     {
-                       Win32API.PSSetWMI(BitConverter.ToUInt64(_data, 0));
+                       Win32API.PSSetWMI(_data);
                     });
                 }
             }

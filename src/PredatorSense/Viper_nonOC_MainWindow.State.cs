@@ -315,8 +315,7 @@ namespace PredatorSense
         /// <summary>
         /// Sends the zone colours as the gaming-settings Light_key command: zone A in bytes 2-4, B in
         /// 6-8, C in 12-14 and D in 16, 11 and 15. Without RGB support a zone sends RED when it has
-        /// the red default, else 0 (zone D: BLUE). As in Viper_MainWindow, the buffer goes as the
-        /// ulong of its first eight bytes.
+        /// the red default, else 0 (zone D: BLUE). As in Viper_MainWindow, the whole buffer goes.
         /// </summary>
         private async void RefreshCustomKeyBKLight()
         {
@@ -343,7 +342,7 @@ namespace PredatorSense
                 }
                 await Task.Run(() =>
                 {
-                    Win32API.PSSetWMI(BitConverter.ToUInt64(_data, 0));
+                    Win32API.PSSetWMI(_data);
                 });
             }
             catch (Exception)

@@ -1,7 +1,7 @@
 /*
  * The Windows functions that the main windows call by their bare names, and the laptop's
  * gaming-settings WMI calls, which go through the background service's pipe (commands 30 and 31:
- * one ulong in, a 17-byte settings buffer back).
+ * one ulong, or for 31 a whole 17-byte buffer, in, a 17-byte settings buffer back).
  */
 using System;
 using System.IO.Pipes;
@@ -35,7 +35,13 @@ namespace PredatorSense
             return GamingSettings(31, input);
         }
 
-        private static byte[] GamingSettings(uint command, ulong input)
+        /// <summary>Sets a gaming setting given as a whole buffer, such as the 17-byte backlight one.</summary>
+        public static byte[] PSSetWMI(byte[] input)
+        {
+            return GamingSettings(31, input);
+        }
+
+        private static byte[] GamingSettings(uint command, object input)
         {
             try
             {

@@ -151,7 +151,7 @@ namespace PSSvc
                         LoadSettings();
                         reply = Handle(name, request[0], args);
                     }
-                    Log.LogWrite(_log, LogType.FileAndConsole, name, "command " + request[0] + " (" + string.Join(", ", args.Select(a => "0x" + Value(a).ToString("X"))) + ") -> "
+                    Log.LogWrite(_log, LogType.FileAndConsole, name, "command " + request[0] + " (" + string.Join(", ", args.Select(a => a.Length > 8 ? BitConverter.ToString(a) : "0x" + Value(a).ToString("X"))) + ") -> "
                         + (reply == null ? "no reply" : string.Join(", ", reply.Select(r => r is byte[] b ? BitConverter.ToString(b) : r is int i ? i.ToString() : "0x" + ((ulong)r).ToString("X")))));
                     if (reply != null)
                     {
@@ -339,8 +339,9 @@ namespace PSSvc
         /// The gaming-settings value of commands 9 and 31 (Win32API.PSSetWMI): byte 0 is the
         /// function (gSense_Event), stored per function. Function 1 with a group in byte 1 makes it
         /// the active group (with 0 there it is the full fan, on/off in byte 2); function 2 with
-        /// Custom_BK_Light in byte 1 carries the backlight zone colours, of which only the low 8
-        /// bytes arrive (zone A in 2-4, zone B's first two in 6-7).
+        /// Custom_BK_Light in byte 1 carries the backlight zone colours in the 17-byte buffer
+        /// (zone A in 2-4, B in 6-8, C in 12-14, D in 16, 11 and 15); the state keeps its low 8
+        /// bytes and the log shows all 17.
         /// </summary>
         static void SetSystemInfo(ulong value)
         {
