@@ -247,9 +247,9 @@ namespace PredatorSense
         }
 
         /// <summary>
-        /// Overwrite choice. The archive is checked before anything is deleted, so a missing
-        /// archive leaves the existing profile intact. The old folder is then removed so that stale
-        /// files don't mix with the extracted ones.
+        /// Overwrite choice. The archive is extracted beside the profile before anything is
+        /// deleted, so a missing or bad archive leaves the existing profile intact. The old folder
+        /// is then replaced by the extracted one, so that stale files don't mix with the imported ones.
         /// </summary>
         private void cover_MouseDown(Object sender, RoutedEventArgs e) {
             try {
@@ -261,13 +261,15 @@ namespace PredatorSense
                     return;
                 }
 
-                DeleteFolder(mainDir + profileName.Content);
-
-                if (!ExtractZip(path, mainDir + profileName.Content, "ZIP_PASSWORD_PLACEHOLDER")) {
+                if (!ExtractZip(path, mainDir + profileName.Content + ".import", "ZIP_PASSWORD_PLACEHOLDER")) {
+                    DeleteFolder(mainDir + profileName.Content + ".import");
                     g_result = false;
                     Close();
                     return;
                 }
+
+                DeleteFolder(mainDir + profileName.Content);
+                Directory.Move(mainDir + profileName.Content + ".import", mainDir + profileName.Content);
 
                 // Every profile folder gets a MacroKeyPool subfolder, even when the archive has
                 // none.

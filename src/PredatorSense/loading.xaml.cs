@@ -318,7 +318,7 @@ namespace PredatorSense
 
         /// <summary>
         /// Detects the model by matching the registry value Model_Name_1st against ini entries. For
-        /// each section in Name it reads Count, then ModelName1 to ModelNameCount, and returns that
+        /// each section in Name it reads Count (0 when missing or not a number), then ModelName1 to ModelNameCount, and returns that
         /// section's module for the first entry that the registry name contains, ignoring case.
         /// With "AB-12 Pro" in the registry and ModelName2=ab-12, the result is Viper; every other
         /// case returns Other.
@@ -339,7 +339,7 @@ namespace PredatorSense
                 {
                     for (int i = 0; i < Name.Length; i++)
                     {
-                        Count = Convert.ToInt32(IniReadValue(Name[i], "Count", _dir + "\\PredatorSense.ini"));
+                        int.TryParse(IniReadValue(Name[i], "Count", _dir + "\\PredatorSense.ini"), out Count);
                         for (int j = 1; j <= Count; j++)
                         {
                             ModelName = IniReadValue(Name[i], "ModelName" + j.ToString(), _dir + "\\PredatorSense.ini");
