@@ -96,9 +96,8 @@ namespace PredatorSense
                         {
                             // A fixed delay is read from delayTime and parsed through UInt32,
                             // which normalises it: "050" is stored as "50". A non-numeric or
-                            // negative entry throws, and the handler ends without adding either
-                            // the delay item or the key item.
-                            string text = Convert.ToUInt32(delayTime.Text).ToString();
+                            // negative entry is stored as "0".
+                            string text = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                             dataItem.setState("delay", text, text);
                             dataItem.setDeleteBTag(dataItem);
                             dataItem.ExecuteMethod += new EventHandler(ParentWPF_method);
@@ -889,6 +888,7 @@ namespace PredatorSense
                         // stays in the same folder and only its name changes.
                         Directory.Move((string)selectBox.Tag + comboBoxItem.Content + ".xml", (string)selectBox.Tag + comboBoxText.Text + ".xml");
                     }
+                    rename_button_func(comboBoxItem.Content.ToString(), comboBoxText.Text);
                     comboBoxItem.Content = comboBoxText.Text;
                     // Reselecting comboBoxSelectIndex raises ComboBox_SelectionChanged if the
                     // index differs, which reloads the macro under its new file name.
@@ -943,6 +943,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + comboBoxItem.Content + ".xml", (string)selectBox.Tag + textBox.Text + ".xml");
                 }
+                rename_button_func(comboBoxItem.Content.ToString(), textBox.Text);
                 comboBoxItem.Content = textBox.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 // A non-empty tempLoc means a key assignment is waiting for this macro. The label
@@ -991,6 +992,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + comboBoxItem.Content + ".xml", (string)selectBox.Tag + textBox.Text + ".xml");
                 }
+                rename_button_func(comboBoxItem.Content.ToString(), textBox.Text);
                 comboBoxItem.Content = textBox.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 selectBox.IsEditable = false;
@@ -1014,6 +1016,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + comboBoxItem.Content + ".xml", (string)selectBox.Tag + textBox.Text + ".xml");
                 }
+                rename_button_func(comboBoxItem.Content.ToString(), textBox.Text);
                 comboBoxItem.Content = textBox.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 selectBox.IsEditable = false;

@@ -1122,7 +1122,7 @@ namespace PredatorSense
                     // radioState 1 records the measured gap in milliseconds from
                     // Environment.TickCount, so presses at 1500 and 1820 give "320". radioState 2
                     // uses the fixed value parsed from delayTime as a UInt32, and text that does
-                    // not parse throws, which loses this key. Any other state adds no delay entry.
+                    // not parse gives 0. Any other state adds no delay entry.
                     if ((int)Application.Current.Properties["radioState"] == 1)
                     {
                         di.setState("delay", (Environment.TickCount - lastTime).ToString(),
@@ -1135,7 +1135,7 @@ namespace PredatorSense
                     }
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
-                        string temp = Convert.ToUInt32((string)delayTime.Text).ToString();
+                        string temp = (uint.TryParse((string)delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                         di.setState("delay", temp, temp);
                         di.setDeleteBTag(di);
                         di.ExecuteMethod += new EventHandler(ParentWPF_method);

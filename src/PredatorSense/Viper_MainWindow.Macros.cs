@@ -465,6 +465,7 @@ namespace PredatorSense
                     {
                         Directory.Move((string)selectBox.Tag + (String)(s.Content) + ".xml", (string)selectBox.Tag + comboBoxText.Text + ".xml");
                     }
+                    rename_button_func(s.Content.ToString(), comboBoxText.Text);
                     s.Content = comboBoxText.Text;
                     selectBox.SelectedIndex = comboBoxSelectIndex;
                 }
@@ -513,6 +514,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + (String)(s.Content) + ".xml", (string)selectBox.Tag + tb.Text + ".xml");
                 }
+                rename_button_func(s.Content.ToString(), tb.Text);
                 s.Content = tb.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
 
@@ -563,6 +565,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + (String)(s.Content) + ".xml", (string)selectBox.Tag + tb.Text + ".xml");
                 }
+                rename_button_func(s.Content.ToString(), tb.Text);
                 s.Content = tb.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 selectBox.IsEditable = false;
@@ -583,6 +586,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + (String)(s.Content) + ".xml", (string)selectBox.Tag + tb.Text + ".xml");
                 }
+                rename_button_func(s.Content.ToString(), tb.Text);
                 s.Content = tb.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 selectBox.IsEditable = false;

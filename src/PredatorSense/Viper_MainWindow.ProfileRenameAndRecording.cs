@@ -704,9 +704,8 @@ namespace PredatorSense
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
                         // Parsing as UInt32 normalizes the text, so "0050" becomes "50". Text that
-                        // is not numeric or is negative throws, which skips both this delay row
-                        // and the key row below and leaves lastTime unchanged.
-                        string tempS = Convert.ToUInt32(delayTime.Text).ToString();
+                        // is not numeric or is negative gives a delay of "0".
+                        string tempS = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                         list.setState("delay", tempS, tempS);
                         list.setDeleteBTag(list);
                         list.ExecuteMethod += ParentWPF_method;
@@ -817,7 +816,7 @@ namespace PredatorSense
                     }
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
-                        string tempS = Convert.ToUInt32(delayTime.Text).ToString();
+                        string tempS = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                         list.setState("delay", tempS, tempS);
                         list.setDeleteBTag(list);
                         list.ExecuteMethod += ParentWPF_method;
@@ -934,7 +933,7 @@ namespace PredatorSense
                     {
                         // In radioState 2 this handler applies the same UInt32 conversion as the
                         // append handlers.
-                        string tempS = Convert.ToUInt32(delayTime.Text).ToString();
+                        string tempS = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                         list.setState("delay", tempS, tempS);
                         list.setDeleteBTag(list);
                         list.ExecuteMethod += ParentWPF_method;
@@ -1043,7 +1042,7 @@ namespace PredatorSense
                     }
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
-                        string tempS = Convert.ToUInt32(delayTime.Text).ToString();
+                        string tempS = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                         list.setState("delay", tempS, tempS);
                         list.setDeleteBTag(list);
                         list.ExecuteMethod += ParentWPF_method;

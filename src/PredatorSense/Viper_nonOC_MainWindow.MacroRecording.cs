@@ -123,9 +123,8 @@ namespace PredatorSense
                     else if ((int)Application.Current.Properties["radioState"] == 2)
                     {
                         // Parsing as UInt32 normalises the text, so "007" becomes "7". Text that
-                        // is not a non-negative number throws, and the handler ends before this
-                        // release adds anything.
-                        string convertToNumber = Convert.ToUInt32(delayTime.Text).ToString();
+                        // is not a non-negative number gives "0".
+                        string convertToNumber = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                         dataDelay.setState("delay", convertToNumber, convertToNumber);
                         dataDelay.setDeleteBTag(dataDelay);
                         dataDelay.ExecuteMethod += this.ParentWPF_method;
@@ -819,6 +818,7 @@ namespace PredatorSense
                     {
                         Directory.Move((string)selectBox.Tag + (string)ap.Content + ".xml", (string)selectBox.Tag + comboBoxText.Text + ".xml");
                     }
+                    rename_button_func((string)ap.Content, comboBoxText.Text);
                     ap.Content = comboBoxText.Text;
                     selectBox.SelectedIndex = comboBoxSelectIndex;
                 }
@@ -865,6 +865,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + (string)selectedItem.Content + ".xml", (string)selectBox.Tag + comboxTextBox.Text + ".xml");
                 }
+                rename_button_func((string)selectedItem.Content, comboxTextBox.Text);
                 selectedItem.Content = comboxTextBox.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 // A non-empty tempLoc names a key assignment that is waiting for this macro. Every
@@ -911,6 +912,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + (string)selectedItem.Content + ".xml", (string)selectBox.Tag + comboxTextBox.Text + ".xml");
                 }
+                rename_button_func((string)selectedItem.Content, comboxTextBox.Text);
                 selectedItem.Content = comboxTextBox.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 selectBox.IsEditable = false;
@@ -932,6 +934,7 @@ namespace PredatorSense
                 {
                     Directory.Move((string)selectBox.Tag + (string)selectedItem.Content + ".xml", (string)selectBox.Tag + comboxTextBox.Text + ".xml");
                 }
+                rename_button_func((string)selectedItem.Content, comboxTextBox.Text);
                 selectedItem.Content = comboxTextBox.Text;
                 selectBox.SelectedIndex = comboBoxSelectIndex;
                 selectBox.IsEditable = false;

@@ -1089,10 +1089,10 @@ namespace PredatorSense
             }
             else if ((int)Application.Current.Properties["radioState"] == 2)
             {
-                // radioState 2 uses the fixed value in delayTime; Convert.ToUInt32 throws on text
-                // that is not a non-negative whole number, which skips this press entirely.
-                // Example: "0100" is stored as "100". Any other radioState adds no delay entry.
-                String _delayTimeValue = Convert.ToUInt32(delayTime.Text).ToString();
+                // radioState 2 uses the fixed value in delayTime; text that is not a non-negative
+                // whole number gives 0. Example: "0100" is stored as "100". Any other radioState
+                // adds no delay entry.
+                String _delayTimeValue = (uint.TryParse(delayTime.Text, out uint fixedDelay) ? fixedDelay : 0).ToString();
                 _delayItem.setState("delay", _delayTimeValue, _delayTimeValue);
                 _delayItem.setDeleteBTag(_delayItem);
                 _delayItem.ExecuteMethod += ParentWPF_method;
