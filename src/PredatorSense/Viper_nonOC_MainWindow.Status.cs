@@ -538,7 +538,8 @@ namespace PredatorSense
 
 		/// <summary>
 		/// Packs a WriteRGBInfo from rgb_setting_obj: time, style, the fixed-effect flag (read
-		/// through its dispatcher, since setKBBL() may call this on a pool thread) and the four colours, with background, overlay, shuffle and count left at 0. It hands the result
+		/// through its dispatcher, since setKBBL() may call this on a pool thread) and the four
+		/// colours, with background, overlay, shuffle and count left at 0. It hands the result
 		/// to setBacklight on a pool thread. After a 10 ms pause it repaints WASD_KB with zone A's
 		/// temp colour through its dispatcher, using full alpha whatever the alpha of
 		/// KB_Color_Line_A_Temp.

@@ -318,8 +318,9 @@ namespace PredatorSense
 
         /// <summary>
         /// Detects the model by matching the registry value Model_Name_1st against ini entries. For
-        /// each section in Name it reads Count (0 when missing or not a number), then ModelName1 to ModelNameCount, and returns that
-        /// section's module for the first entry that the registry name contains, ignoring case.
+        /// each section in Name it reads Count (0 when missing or not a number), then ModelName1 to
+        /// ModelNameCount, and returns that section's module for the first entry that the registry
+        /// name contains, ignoring case.
         /// With "AB-12 Pro" in the registry and ModelName2=ab-12, the result is Viper; every other
         /// case returns Other.
         /// </summary>
